@@ -35,8 +35,8 @@ public class DialogCharacter : MonoBehaviour {
         if (SceneManager.GetActiveScene().name == "menu") {
             modelLevel = GameObject.Find("model_level").GetComponent<ModelLevel>();
             modelNotification = GameObject.Find("model_notification").GetComponent<ModelNotification>();
-            double save_second = modelLevel.GetValue("character_phrase", "second", 0);
-            double save_counter = modelLevel.GetValue("character_phrase", "counter", 0);
+            double save_second = modelLevel.GetValue("character_phrase", "second", (double)0);
+            double save_counter = modelLevel.GetValue("character_phrase", "counter", (double)0);
             // Seconds since DateTime.MinValue in local time, matching how RestartTimer saves them.
             double now_second = DateTime.Now.Ticks / TimeSpan.TicksPerSecond;
             // Remaining seconds = saved countdown minus the seconds passed since it was saved;

@@ -349,6 +349,12 @@ public class LevelXmlParser : MonoBehaviour
         return str;
     }
 
+    // obj_global comes alive first, so the save and logic are loaded before any Start reads them.
+    void Awake()
+    {
+        LoadFromXml();
+    }
+
     //Leer el archivo XML
     public void LoadFromXml()
     {

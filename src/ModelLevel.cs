@@ -60,7 +60,7 @@ public class ModelLevel : MonoBehaviour {
 	}
 
 	//return value of variable in level with double type
-	public double GetValue(string level_name, string variable, double default_value, bool is_double)
+	public double GetValue(string level_name, string variable, double default_value, bool is_double = true)
 	{
 		string data_value = levelData.GetValueFromSave(level_name, variable);
 		

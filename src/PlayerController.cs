@@ -313,7 +313,7 @@ public class PlayerController : MonoBehaviour {
             // && binds tighter than ||, so each line is its own condition. This test must match
             // the pickup rules in PlayerUse or the use button disagrees with it.
             if (itemTag == "Item1" && !partsBody.Trunk || partsBody.Trunk && !partsBody.Hands && itemTag == "Item2" || partsBody.Trunk &&  //Туловище
-                !partsBody.Foots && itemTag == "Item3" || partsBody.Hands && partsBody.Item == 0 && (itemTag == "Item4" || itemTag == "Item5")) { return true; } //Что-то из вещей -  4 - лопата или 5 - кирка
+                !partsBody.Foots && itemTag == "Item3" || partsBody.Hands && partsBody.Item == 0 && (itemTag == "Item4" || itemTag == "Item5") || partsBody.Trunk && !partsBody.Wings && itemTag == "Item6") { return true; } //Что-то из вещей -  4 - лопата или 5 - кирка
         }
 
         return false;

@@ -1,0 +1,46 @@
+// Stand-in for the Unity engine: art assets (Texture, Texture2D, Sprite, Material, Shader, AudioClip, RuntimeAnimatorController); blank, no pixels.
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+        public int width, height;
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { texture = texture, rect = rect };
+        }
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    public class Material : Object
+    {
+        public Shader shader;
+        public Texture mainTexture;
+
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; name = source.name; }
+    }
+
+    public class AudioClip : Object
+    {
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+    }
+}
