@@ -18,6 +18,7 @@ namespace Host
         // both are used by the Start of those after them.
         public static void AddCommon(Transform canvas)
         {
+            // The key and click sounds these scripts find by name, under the scene's sounds so the sound switch mutes them.
             Transform sounds = GameObject.Find("obj_sounds").transform;
             Make.Add<AudioSource>("aud_get_key", sounds).gameObject.tag = ModelSettings.soundName;
             Make.Add<AudioSource>("aud_fx", sounds).gameObject.tag = ModelSettings.soundName;
@@ -66,6 +67,7 @@ namespace Host
             return dialog.AddComponent<T>();
         }
 
+        // A button with its caption, "btn_x" holding "txt_x" (a label id).
         static Button Button(string name, Transform parent, UnityEngine.Events.UnityAction onClick, string label)
         {
             Button button = Make.Button(name, parent, onClick);

@@ -64,8 +64,8 @@ namespace Host
             DialogFail(canvas);
             game.objInterfaceAnim = Make.Ui("obj_interface_anim", canvas);
             Dialogs.AddCommon(canvas);
-            Character(canvas);
-            Cheats(canvas);
+            MenuScene.AddCharacter(canvas);
+            MenuScene.AddCheater(canvas);
 
             // PlayerController comes alive after the tutorial dialog it shows on level 2.
             var playerController = common.AddComponent<PlayerController>();
@@ -617,41 +617,6 @@ namespace Host
             Make.Text("txt_fail_get_count", get, "0");
             Make.Button("btn_fail_menu", active, fail.GoMenu);
             Make.Button("btn_fail_retry", active, fail.GoRetry);
-        }
-            // dlg_character: the almanac's ghost speaks its phrases.
-        static void Character(Transform canvas)
-        {
-            var dlg = Make.Ui("dlg_character", canvas);
-            dlg.AddComponent<Animator>();
-            var character = dlg.AddComponent<DialogCharacter>();
-            var active = Make.Ui("dlg_character_active", dlg.transform).transform;
-            character.objActive = active.gameObject;
-            Make.Button("btn_character_close", active, character.Hide);
-            character.allObjCharacters = new List<GameObject>();
-            for (int i = 1; i <= 2; i++)
-                character.allObjCharacters.Add(Make.Image("spr_character_" + i, active).gameObject);
-            character.txtPhrase = Make.Text("txt_character_phrase", active);
-            character.phraseCount = 5;
-        }
-
-        // pnl_cheater: in a level the developer wins it with 1 to 3 stars (Cheater hides the menu's section buttons).
-        static void Cheats(Transform canvas)
-        {
-            var panel = Make.Ui("pnl_cheater", canvas);
-            var cheater = panel.AddComponent<Cheater>();
-            Make.Button("btn_cheat_show", panel.transform, cheater.Show);
-            var buttons = Make.Ui("obj_cheat_buttons", panel.transform).transform;
-            cheater.objButtons = buttons.gameObject;
-            foreach (int count in new[] { 10, 100 })
-                Make.Button("btn_cheat_goldkey_" + count, buttons, () => cheater.AddGoldKey(count));
-            var wins = Make.Ui("obj_cheat_buttons_wins", buttons).transform;
-            cheater.objButtonsWins = wins.gameObject;
-            for (int stars = 1; stars <= 3; stars++)
-            {
-                int count = stars;
-                Make.Button("btn_cheat_win_" + count, wins, () => cheater.WinLevel(count));
-            }
-            cheater.objButtonsSection = Make.Ui("obj_cheat_buttons_section", buttons);
         }
     }
 }

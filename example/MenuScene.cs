@@ -126,7 +126,7 @@ namespace Host
         }
 
         // dlg_character: one character shown with its phrase; a tap closes it.
-        static void AddCharacter(Transform canvas)
+        internal static void AddCharacter(Transform canvas)
         {
             GameObject dialog = Make.Ui("dlg_character", canvas);
             dialog.AddComponent<Animator>();
@@ -142,7 +142,7 @@ namespace Host
         }
 
         // pnl_cheater: the developer's cheat buttons (the win buttons are for the level scene, hidden here by Cheater).
-        static void AddCheater(Transform canvas)
+        internal static void AddCheater(Transform canvas)
         {
             GameObject panel = Make.Ui("pnl_cheater", canvas);
             Cheater cheater = panel.AddComponent<Cheater>();

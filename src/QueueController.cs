@@ -36,12 +36,14 @@ public class QueueController : MonoBehaviour {
 	/// Removes the dialog on top; each dialog calls it from its Hide.
 	/// </summary>
 	public void RemoveCurrentDialog() {
+		DropHidden();
 		if (dialogs.Count > 0) {
 			dialogs.RemoveAt(dialogs.Count - 1);
 		}
 	}
 
 	void CloseCurrentDialog() {
+		DropHidden();
 		if (dialogs.Count == 0 || (objLock != null && objLock.IsLock())) {
 			return;
 		}
@@ -54,6 +56,16 @@ public class QueueController : MonoBehaviour {
 		top.hide();
 		// A Hide that only plays the animation (DialogInfo) leaves the dialog in the queue.
 		if (dialogs.Count > 0 && dialogs[dialogs.Count - 1].dialog == top.dialog) {
+			dialogs.RemoveAt(dialogs.Count - 1);
+		}
+	}
+
+	/// <summary>
+	/// DialogInfo closes without leaving the queue (its Hide, or Hide(action) after a Show with
+	/// hide_close), so a dialog whose "<name>_active" object is off is taken off the top here.
+	/// </summary>
+	void DropHidden() {
+		while (dialogs.Count > 0 && GameObject.Find(dialogs[dialogs.Count - 1].dialog.name + "_active") == null) {
 			dialogs.RemoveAt(dialogs.Count - 1);
 		}
 	}

@@ -91,7 +91,8 @@ public class DialogTests
         Assert.False(Play.Find("spr_panel_quest_sign").activeSelf);
     }
 
-    // Job 13: an item with all its parts is crafted for keys; short of keys, the deficit dialog names the missing ones.
+    // Job 13: an item with all its parts is crafted for keys (short of keys, the deficit dialog names the missing ones),
+    // and the panel's sign for a full item goes.
     [Fact]
     public void FullItemIsCraftedForKeysAndAskedForWhenShort()
     {
@@ -100,6 +101,7 @@ public class DialogTests
         int price = collection.GetPrice(0);
         Play.Find("model_goldkey").GetComponent<ModelGoldkey>().ChangeCount(price - 1);
 
+        Assert.True(Play.Find("spr_panel_collection_sign").activeSelf);
         Click("int_panel_collection");
         Assert.True(Shown("dlg_collection"));
         Assert.Equal("0/15", Text("txt_collection_counter"));
@@ -114,6 +116,8 @@ public class DialogTests
         Assert.Equal(0, Keys());
         Assert.Equal("1/15", Text("txt_collection_counter"));
         Assert.Null(GameObject.Find("items_slot_0"));
+        Click("btn_collection_close");
+        Assert.False(Play.Find("spr_panel_collection_sign").activeSelf);
 
         Launcher.Start(Play.DataPath);
         Assert.True(Play.Find("model_collection").GetComponent<ModelCollection>().GetItemsList()[0].Crafted);

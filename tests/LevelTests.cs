@@ -19,7 +19,7 @@ public class LevelTests
         Play.Start();
         if (level > 1)
         {
-            Play.Find("obj_global").GetComponent<LevelXmlParser>().UpdateValueSave("player_info", "max_level", (level + 1).ToString());
+            Play.Find("obj_global").GetComponent<LevelXmlParser>().UpdateValueSave("player_info", "max_level", level.ToString());
             Host.Launcher.Start(Play.DataPath);
         }
         Ok("click btn_lvl_" + level);
@@ -37,7 +37,6 @@ public class LevelTests
     static void Ok(string command) => Assert.Equal("ok", Play.Run(command));
 
     static GameController Game => Play.Find("obj_common").GetComponent<GameController>();
-    static PlayerController Hero => Play.Find("obj_common").GetComponent<PlayerController>();
     static ModelGoldkey Goldkey => Play.Find("model_goldkey").GetComponent<ModelGoldkey>();
     static LevelXmlParser Data => Play.Find("obj_global").GetComponent<LevelXmlParser>();
     static GameObject Player => Play.Find("player");
@@ -573,7 +572,12 @@ public class LevelTests
         {
             StartLevel(6);
             if (removed)
-                Play.Find("model_ads").GetComponent<RewardsAds>().RemoveInterstitialAndBanner();
+            {
+                Ok("click int_panel_goldkey");
+                UnityEngine.Purchasing.UnityPurchasing.PayNext = true;
+                Ok("click btn_bank_package_3");
+                Ok("click btn_bank_close");
+            }
             var log = Capture();
             var door = Field("EndLevel").First();
 

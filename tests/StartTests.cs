@@ -76,19 +76,29 @@ public class StartTests
         Assert.Empty(Queue());
     }
 
+    // A wait message is queued without a close callback: the back key leaves it, and once it is hidden the
+    // back key closes the dialog below again.
     [Fact]
-    public void BackKeyLeavesADialogTheQueueCannotClose()
+    public void BackKeyWaitsOutAMessageQueuedWithoutCallback()
     {
         Play.Start();
-        Play.Run("click btn_settings");
+        Play.Run("click int_panel_goldkey");
         Play.Frames(2);
-        GameObject.Find("obj_queue_controller").GetComponent<QueueController>().AddDialog(Play.Find("dlg_info"));
+        var info = Play.Find("dlg_info").GetComponent<DialogInfo>();
+        info.Show("str_info_purchasing_wait", true);
+        Play.Frames(2);
 
         Play.Run("key escape");
         Play.Frames(2);
-
+        Assert.True(Play.Find("dlg_info_active").activeSelf);
         Assert.Equal(2, Queue().Count);
-        Assert.True(Play.Find("dlg_settings_active").activeSelf);
+
+        info.Hide(null);
+        Play.Frames(2);
+        Play.Run("key escape");
+        Play.Frames(2);
+        Assert.False(Play.Find("dlg_bank_active").activeSelf);
+        Assert.Empty(Queue());
     }
 
     // Job 27: analytics hits and notifications reach their stand-ins' output.
