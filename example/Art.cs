@@ -24,7 +24,7 @@ namespace Host
             return sprites;
         }
 
-        public static Texture2D Texture(string name = "texture")
+        static Texture2D Texture(string name)
         {
             var texture = new Texture2D(4, 4);
             texture.name = name;

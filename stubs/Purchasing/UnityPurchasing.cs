@@ -63,7 +63,7 @@ namespace UnityEngine.Purchasing
                 listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
 
-            public T GetExtension<T>() where T : IStoreExtension
+            public T GetExtension<T>()
             {
                 return (T)(object)this;
             }

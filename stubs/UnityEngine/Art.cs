@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: art assets (Texture, Texture2D, Sprite, Material, Shader, AudioClip, RuntimeAnimatorController); blank, no pixels.
+// Stand-in for the Unity engine: art assets (Texture, Texture2D, Sprite, Material, Shader, RuntimeAnimatorController); blank, no pixels.
 namespace UnityEngine
 {
     public class Texture : Object
@@ -29,15 +29,9 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Shader shader;
         public Texture mainTexture;
 
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; name = source.name; }
-    }
-
-    public class AudioClip : Object
-    {
+        public Material(Shader shader) { }
     }
 
     public class RuntimeAnimatorController : Object

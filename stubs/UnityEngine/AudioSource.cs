@@ -1,27 +1,16 @@
-// Stand-in for the Unity engine: AudioSource (keeps its play state; no sound).
+// Stand-in for the Unity engine: AudioSource (no sound: playing, pausing and stopping do nothing here).
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public bool mute;
-        public bool isPlaying { get; private set; }
-        bool paused;
 
-        public void Play() { isPlaying = true; paused = false; }
+        public void Play() { }
 
-        public void Pause()
-        {
-            paused = isPlaying;
-            isPlaying = false;
-        }
+        public void Pause() { }
 
-        public void UnPause()
-        {
-            if (paused) isPlaying = true;
-            paused = false;
-        }
+        public void UnPause() { }
 
-        public void Stop() { isPlaying = false; paused = false; }
+        public void Stop() { }
     }
 }

@@ -1,15 +1,11 @@
-// Stand-in for the Unity engine: YieldInstruction and Coroutine (a script's IEnumerator resumed frame by frame).
+// Stand-in for the Unity engine: Coroutine (a script's IEnumerator resumed frame by frame).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         readonly MonoBehaviour owner;
         readonly Stack<IEnumerator> routines = new Stack<IEnumerator>();

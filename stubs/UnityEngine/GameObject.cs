@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: GameObject (components, activation, Find, SendMessage).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {

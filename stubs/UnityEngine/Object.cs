@@ -25,8 +25,6 @@ namespace UnityEngine
 
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
-        public static Object Instantiate(Object original) => Clone(original, null);
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Clone(original, t => { t.localPosition = position; t.localRotation = rotation; });

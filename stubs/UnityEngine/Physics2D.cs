@@ -20,7 +20,6 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         // The shape's corner points in the collider's own space.
         internal abstract Vector2[] Outline();
@@ -34,7 +33,7 @@ namespace UnityEngine
             Vector3 scale = transform.lossyScale;
             for (int i = 0; i < outline.Length; i++)
             {
-                Vector2 p = transform.position + transform.rotation * Vector3.Scale(outline[i] + offset, scale);
+                Vector2 p = transform.position + transform.rotation * Vector3.Scale(outline[i], scale);
                 min = i == 0 ? p : new Vector2(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y));
                 max = i == 0 ? p : new Vector2(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.y));
             }
@@ -73,7 +72,7 @@ namespace UnityEngine
     // What OnCollisionEnter2D receives: the other object's collider.
     public class Collision2D
     {
-        public Collider2D collider { get; }
+        readonly Collider2D collider;
         public GameObject gameObject => collider.gameObject;
 
         public Collision2D(Collider2D collider) { this.collider = collider; }

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: SceneManager, Scene and AsyncOperation (scenes are built by the host).
 namespace UnityEngine
 {
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         public float progress { get; internal set; }
 

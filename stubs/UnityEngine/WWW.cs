@@ -20,11 +20,9 @@ namespace UnityEngine
 
         public bool isDone => true;
 
-        public string error { get; }
+        readonly string error;
 
         public byte[] bytes { get; } = new byte[0];
-
-        public string text => System.Text.Encoding.UTF8.GetString(bytes);
 
         // The size comes from a PNG header; anything else gives the engine's 8x8 stand-in picture.
         public Texture2D texture

@@ -11,14 +11,12 @@ namespace com.telrevik.vk
     public static class VKontakte
     {
         static bool loggedIn;
-        static Action<string> tokenResponse;
         static JsonData account;
         static int lastRequestId;
 
         // GlobalManager: told when the session's token is no longer accepted (this stand-in's token never expires).
         public static void SetResponseToken(Action<string> callback)
         {
-            tokenResponse = callback;
         }
 
         public static void login(Action<string> callback)
@@ -190,7 +188,6 @@ namespace com.telrevik.vk
         static void ResetState()
         {
             loggedIn = false;
-            tokenResponse = null;
             lastRequestId = 0;
         }
     }
