@@ -152,6 +152,8 @@ namespace Host
             var found = Method(obj, method, arg == null ? 0 : 1);
             if (found == null)
                 return Error(name + " has no method " + method + (arg == null ? " without argument" : " with one argument"));
+            if (!obj.activeInHierarchy)
+                return Error(name + " is not active");
             if (arg == null)
                 obj.SendMessage(method);
             else
@@ -182,6 +184,8 @@ namespace Host
                 return Error("no object " + (obj == null ? name : otherName));
             if (Method(obj, message, 1) == null)
                 return Error(name + " has no " + message);
+            if (!obj.activeInHierarchy)
+                return Error(name + " is not active");
             var collider = other.GetComponent<Collider2D>();
             if (collider == null)
                 return Error(otherName + " has no Collider2D");
