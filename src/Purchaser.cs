@@ -116,13 +116,18 @@ public class Purchaser : MonoBehaviour, IStoreListener {
 	}
 
 	/// <summary>
-	/// A restored ad removal arrives here with no purchase pending, so it removes the ads itself;
-	/// a bought one is handled by the bank.
+	/// A purchase made now is reported as a payment. A restored ad removal arrives here with no
+	/// purchase pending, so it removes the ads itself; a bought one is handled by the bank.
 	/// </summary>
 	public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args) {
-		string id = args.purchasedProduct.definition.id;
+		Product product = args.purchasedProduct;
+		string id = product.definition.id;
 		DebugLog("ProcessPurchase " + id);
-		if (id == packageRemoveAds && funcSucces == null) {
+		if (funcSucces != null) {
+			GameObject.Find("model_analytics").GetComponent<ModelAnalytics>().SendRealPayment(id, product.definition.type.ToString(),
+				(double)product.metadata.localizedPrice, product.metadata.isoCurrencyCode);
+		}
+		else if (id == packageRemoveAds) {
 			GameObject.Find("model_ads").GetComponent<RewardsAds>().RemoveInterstitialAndBanner();
 		}
 		EndPurchase(true);

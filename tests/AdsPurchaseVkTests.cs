@@ -50,10 +50,15 @@ public class AdsPurchaseVkTests
         Assert.Equal(0, Keys());
         Assert.Equal("0", Text("txt_panel_goldkey_count"));
 
+        var lines = new System.Collections.Generic.List<string>();
+        EngineHost.Log = lines.Add;
         UnityPurchasing.PayNext = true;
         Click("btn_bank_package_1");
+        EngineHost.Log = System.Console.WriteLine;
         Assert.Equal(pack, Keys());
         Assert.Equal(pack.ToString(), Text("txt_panel_goldkey_count"));
+        // The payment is reported once, with the store's price.
+        Assert.Single(lines, line => line.Contains("transaction id=bank_package_1") && line.Contains("revenue=0.99") && line.Contains("currency=USD"));
 
         // Paid once only: the next purchase is declined again.
         Click("btn_bank_package_1");

@@ -64,10 +64,14 @@ namespace UnityEngine.Purchasing
     public class ProductMetadata
     {
         public string localizedPriceString { get; private set; }
+        public decimal localizedPrice { get; private set; }
+        public string isoCurrencyCode { get; private set; }
 
-        public ProductMetadata(string localizedPriceString)
+        public ProductMetadata(string localizedPriceString, decimal localizedPrice, string isoCurrencyCode)
         {
             this.localizedPriceString = localizedPriceString;
+            this.localizedPrice = localizedPrice;
+            this.isoCurrencyCode = isoCurrencyCode;
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing.UnityPurchasing): a store whose products and price strings come from catalogue.json.
+// Stand-in for Unity IAP (UnityEngine.Purchasing.UnityPurchasing): a store whose products and prices come from catalogue.json.
 // Nobody pays here: every purchase fails as declined, unless a test sets PayNext.
 using System;
 using System.Collections.Generic;
@@ -23,7 +23,10 @@ namespace UnityEngine.Purchasing
             {
                 // A product the store does not sell is not offered.
                 if (catalogue.ContainsKey(definition.id))
-                    products.Add(new Product(definition, new ProductMetadata(catalogue[definition.id].ToString())));
+                {
+                    JsonData item = catalogue[definition.id];
+                    products.Add(new Product(definition, new ProductMetadata((string)item["price"], decimal.Parse(item["amount"].ToString(), System.Globalization.CultureInfo.InvariantCulture), (string)item["currency"])));
+                }
             }
             if (products.Count == 0)
             {
