@@ -273,6 +273,7 @@ namespace Host
             settings.btnFBAuth = Make.Button("btn_settings_fb", active, settings.FBAuthShow).gameObject;
             settings.txtLogout = Make.Text("txt_settings_logout", active, "str_settings_logout").gameObject;
             Button("btn_settings_support", active, settings.SupportShow, "str_settings_support");
+            Make.Button("btn_settings_steam", active, settings.SteamShow);
             Make.Button("btn_settings_close", active, settings.Hide);
             vk = AddVKSettings(canvas);
             return settings;
