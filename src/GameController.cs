@@ -843,13 +843,17 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// This also counts one up in "collected_keys" on every call, whatever kind of element was
-    /// removed. A missing value starts at 0. A value that cannot be parsed throws.
+    /// A gold key also counts one up in "collected_keys". A missing value starts at 0. A value that
+    /// cannot be parsed throws.
     /// </summary>
-    public void SaveRemovedElement(string element_name)
+    public void SaveRemovedElement(string element_name, bool is_goldkey = false)
     {
         string section = "level" + currentLevel;
         levelData.AddData(section, "removed_element", element_name);
+        if (!is_goldkey)
+        {
+            return;
+        }
 
         string id_text = levelData.GetValueFromSave(section, "collected_keys");
         int id_value = 0;

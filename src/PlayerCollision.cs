@@ -100,7 +100,7 @@ public class PlayerCollision : MonoBehaviour
 		case "Goldkey":
 			gameController.GoldkeyAdd (1);
 			// Saves the removal by name so the key stays gone when the level is reloaded.
-			this.gameController.SaveRemovedElement (col.name);
+			this.gameController.SaveRemovedElement (col.name, true);
 			this.modelAnalytics.SendEvent ("Add gold keys", "Found", "1");
 			GameObject fxGetkey = Instantiate(PrfFxGetkey, col.gameObject.transform.position, col.gameObject.transform.rotation) as GameObject;
 			playerController.UpdateActiveGroundObj ();
@@ -325,6 +325,8 @@ public class PlayerCollision : MonoBehaviour
     public static void ClearItemCollisionToList()
     {
         PlayerCollision.itemsCollision.Clear ();
+        // A level that starts has no checkpoint yet.
+        PlayerCollision.respawnPlaces.Clear ();
     }
 
 }

@@ -485,7 +485,7 @@ public class PlayerController : MonoBehaviour {
                 if (animatorPlayerHands.isActiveAndEnabled) { animatorPlayerHands.SetBool("use_item_4", false); }
                 if (animatorPlayerHands.isActiveAndEnabled) { animatorPlayerHands.SetBool("use_item_5", false); }
             }
-            if (number_part == 6) { //Крылья
+            if (partsBody.Wings && number_part == -1 || number_part == 6) { //Крылья
                 partsBody.Wings = false;
                 RemovePartBody(part_body_wing_1);
                 RemovePartBody(part_body_wing_2);
@@ -551,18 +551,19 @@ public class PlayerController : MonoBehaviour {
 
     //Проверка обучения о сломанах кнопках
     void CheckTutorial(bool button_use_active) {
-        // The hint tutorial runs on level 2 only. It shows on each button refresh until
-        // hint_free_done is saved as true.
+        // The hint tutorial runs on level 2 only. It is tried on each button refresh until
+        // hint_free_done is saved as true; the frame gets its click action only when it appears.
         if (currentLevel == 2) {
             bool hint_free_done = modelLevel.GetValue("player_info", "hint_free_done", false);
             if (!hint_free_done) {
                 RectTransform rtHint = pnlHint.GetComponent<RectTransform>();
 
-                dlgTutorial.SetActiveFullScreenClk(false);
-                dlgTutorial.AddFuncOnClickFrame(pnlHint.GetComponent<PanelHint>().TryShowCurrent);
-                dlgTutorial.Show("hint_free", new Vector2(0, 0), new Vector2(600, 255),
+                if (dlgTutorial.Show("hint_free", new Vector2(0, 0), new Vector2(600, 255),
                     new Vector2(rtHint.position.x, rtHint.position.y), new Vector2(rtHint.sizeDelta.x, rtHint.sizeDelta.y),
-                    TutorialForRetry);
+                    TutorialForRetry)) {
+                    dlgTutorial.SetActiveFullScreenClk(false);
+                    dlgTutorial.AddFuncOnClickFrame(pnlHint.GetComponent<PanelHint>().TryShowCurrent);
+                }
             }
         }
     }

@@ -20,6 +20,7 @@ public class QueueController : MonoBehaviour {
 	}
 
 	void Update() {
+		DropHidden();
 		if (Input.GetKeyDown(KeyCode.Escape)) {
 			CloseCurrentDialog();
 		}
@@ -33,17 +34,21 @@ public class QueueController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Removes the dialog on top; each dialog calls it from its Hide.
+	/// Each dialog calls it from its Hide. A dialog that has already turned its "<name>_active"
+	/// object off (DialogReplica) leaves the queue wherever it stands and the dialogs above it
+	/// stay; otherwise the dialog on top is removed.
 	/// </summary>
 	public void RemoveCurrentDialog() {
-		DropHidden();
-		if (dialogs.Count > 0) {
-			dialogs.RemoveAt(dialogs.Count - 1);
+		int index = dialogs.FindLastIndex(IsHidden);
+		if (index < 0) {
+			index = dialogs.Count - 1;
+		}
+		if (index >= 0) {
+			dialogs.RemoveAt(index);
 		}
 	}
 
 	void CloseCurrentDialog() {
-		DropHidden();
 		if (dialogs.Count == 0 || (objLock != null && objLock.IsLock())) {
 			return;
 		}
@@ -53,20 +58,20 @@ public class QueueController : MonoBehaviour {
 			return;
 		}
 
+		// The dialog's Hide removes its own entry; a Hide that only plays the animation
+		// (DialogInfo) or only goes back to a main view (DialogVKSettings) leaves it in the queue.
 		top.hide();
-		// A Hide that only plays the animation (DialogInfo) leaves the dialog in the queue.
-		if (dialogs.Count > 0 && dialogs[dialogs.Count - 1].dialog == top.dialog) {
-			dialogs.RemoveAt(dialogs.Count - 1);
-		}
 	}
 
 	/// <summary>
 	/// DialogInfo closes without leaving the queue (its Hide, or Hide(action) after a Show with
-	/// hide_close), so a dialog whose "<name>_active" object is off is taken off the top here.
+	/// hide_close), so each frame a dialog whose "<name>_active" object is off is taken off here.
 	/// </summary>
 	void DropHidden() {
-		while (dialogs.Count > 0 && GameObject.Find(dialogs[dialogs.Count - 1].dialog.name + "_active") == null) {
-			dialogs.RemoveAt(dialogs.Count - 1);
-		}
+		dialogs.RemoveAll(IsHidden);
+	}
+
+	bool IsHidden(QueueItem item) {
+		return GameObject.Find(item.dialog.name + "_active") == null;
 	}
 }

@@ -254,6 +254,21 @@ public class LevelTests
         Assert.True(Active("dlg_fail_continue_active"));
     }
 
+    // Issue 16: the swamp takes the wings with the trunk, and the next touch kills the skull.
+    [Fact]
+    public void TheSwampTakesTheWingsWithTheOtherParts()
+    {
+        StartLevel(2);
+        PickUp(2, 7);
+
+        Touch("ground_8_swamp");
+        Assert.False(Active("part_body_wing_1"));
+
+        Touch("ground_8_swamp");
+        Play.Frames(2);
+        Assert.True(Active("dlg_fail_continue_active"));
+    }
+
     [Fact]
     public void AHardFallBreaksTheHeroExceptOnSoftGround()
     {
@@ -352,6 +367,24 @@ public class LevelTests
         Assert.Equal(place.y, Player.transform.position.y, 3);
     }
 
+    // Issue 16: a checkpoint of an earlier play is gone after a retry; the respawn is at the level start.
+    [Fact]
+    public void AfterARetryTheHeroRespawnsAtTheStart()
+    {
+        StartLevel(2);
+        Touch("respawn_place");
+        Ok("click obj_canvas_button_retry");
+        WaitFor("level");
+        Touch("ground_5_lava");
+        Goldkey.ChangeCount(5);
+
+        Ok("click btn_fail_continue_key");
+        Play.Frames(2);
+
+        Assert.True(Active("player_colliders"));
+        Assert.Equal(Game.GetStartPlace().transform.position, Player.transform.position);
+    }
+
     // ------------------------------------------------------------------------------------------------------------
     // Job 7: pickups
 
@@ -372,6 +405,29 @@ public class LevelTests
         Assert.Null(GameObject.Find("element_10_3"));
         Assert.True(Active("dlg_character_active"));
         Assert.Equal(Row("int_dlg_character_ghost_almanac_1"), Play.Find("txt_character_phrase").GetComponent<Text>().text);
+    }
+
+    // Issue 16: the menu's key marker goes only once the level's gold key is taken, not for a part or the almanac.
+    [Fact]
+    public void OnlyTheGoldKeyTakenClearsTheMenusKeyMarker()
+    {
+        Play.Start();
+        Data.UpdateValueSave("player_info", "max_level", "3");
+        Host.Launcher.Start(Play.DataPath);
+        Ok("click btn_lvl_2");
+        WaitFor("level");
+        Touch("element_9_3");
+        Touch("element_10_3");
+
+        Host.Launcher.Start(Play.DataPath);
+        Assert.True(Play.Find("btn_lvl_key_2").activeSelf);
+
+        Ok("click btn_lvl_2");
+        WaitFor("level");
+        Assert.Null(GameObject.Find("element_9_3"));
+        Touch("element_8_3");
+        Host.Launcher.Start(Play.DataPath);
+        Assert.False(Play.Find("btn_lvl_key_2").activeSelf);
     }
 
     // ------------------------------------------------------------------------------------------------------------

@@ -101,6 +101,45 @@ public class StartTests
         Assert.Empty(Queue());
     }
 
+    // Issue 18: on the VK friends list the back key only goes back to VK's main view; the next closes VK, the one
+    // after that the settings.
+    [Fact]
+    public void BackKeyFromTheFriendsListGoesBackThenClosesVkThenTheSettings()
+    {
+        Play.Start();
+        foreach (string command in new[] { "click btn_settings", "click btn_settings_vk", "click btn_vksetting_login", "click btn_vksetting_friends", "key escape" })
+            Step(command);
+        Assert.True(Play.Find("obj_vksetting_main").activeInHierarchy);
+        Assert.False(Play.Find("obj_vksetting_friends").activeSelf);
+
+        Step("key escape");
+        Assert.False(Play.Find("dlg_vksetting_active").activeSelf);
+        Assert.True(Play.Find("dlg_settings_active").activeSelf);
+
+        Step("key escape");
+        Assert.False(Play.Find("dlg_settings_active").activeSelf);
+        Assert.Empty(Queue());
+    }
+
+    // Issue 18: a replica bubble that hides on its timer under the bank leaves the bank on top of the queue.
+    [Fact]
+    public void ABubbleHidingUnderTheBankLeavesTheBankToTheBackKey()
+    {
+        Play.Start();
+        Step("click btn_lvl_1");
+        for (int i = 0; i < 1200 && !Play.Find("dlg_replica_active").activeSelf; i++)
+            Play.Frames(1);
+        Step("click int_panel_goldkey");
+        Assert.True(Play.Find("dlg_bank_active").activeSelf && Play.Find("dlg_replica_active").activeSelf);
+        for (int i = 0; i < 1200 && Play.Find("dlg_replica_active").activeSelf; i++)
+            Play.Frames(1);
+
+        Step("key escape");
+
+        Assert.False(Play.Find("dlg_bank_active").activeSelf);
+        Assert.Empty(Queue());
+    }
+
     // Job 27: analytics hits and notifications reach their stand-ins' output.
     [Fact]
     public void BonusSendsAnAnalyticsEventAndANotification()
@@ -140,6 +179,12 @@ public class StartTests
     {
         var queue = GameObject.Find("obj_queue_controller").GetComponent<QueueController>();
         return (IList)typeof(QueueController).GetField("dialogs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(queue);
+    }
+
+    static void Step(string command)
+    {
+        Assert.Equal("ok", Play.Run(command));
+        Play.Frames(10);
     }
 
     static void Launcher(string dataPath) => Host.Launcher.Start(dataPath);

@@ -133,6 +133,29 @@ public class VkTutorialTests
         }
     }
 
+    // Issue 17: picking a part up while the free-hint tutorial is up adds no second action; one tap is the free hint only.
+    [Fact]
+    public void OneTapOnTheHintTutorialGivesOnlyTheFreeHint()
+    {
+        Play.Start();
+        Play.Find("obj_global").GetComponent<LevelXmlParser>().UpdateValueSave("player_info", "max_level", "2");
+        Host.Launcher.Start(Play.DataPath);
+        Play.Frames(40);
+        Ok("key escape");
+        Ok("click btn_lvl_2");
+        WaitFor("level");
+        var goldkey = Play.Find("model_goldkey").GetComponent<ModelGoldkey>();
+        goldkey.ChangeCount(4);
+
+        Touch("element_2_3");
+        Ok("click button_use");
+        Ok("click spr_tutorial_frame");
+
+        Assert.Equal(4, goldkey.GetCount());
+        Assert.True(Active("obj_panel_hint_arrow"));
+        Assert.False(Active("dlg_deficit_active"));
+    }
+
     // Job 20: level 2 points at the free hint, then at the retry button; its first win points at the stars.
     [Fact]
     public void LevelTwoShowsTheHintAndRetryTutorialsThenTheRepassingOneOnItsFirstWin()
