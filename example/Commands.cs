@@ -64,13 +64,24 @@ namespace Host
                     EngineHost.PressKey(KeyCode.Escape);
                     return Frame();
                 case "mouse":
-                    if (w.Length != 3 || !float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
-                        || !float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+                    if (w.Length != 3 || !Number(w[1], out float x) || !Number(w[2], out float y))
                         return Error("usage: mouse X Y");
                     Input.mousePosition = new Vector3(x, y, 0f);
                     return Frame();
+                case "place":
+                case "velocity":
+                    if (w.Length != 4 || !Number(w[2], out x) || !Number(w[3], out y))
+                        return Error("usage: " + w[0] + " NAME X Y");
+                    return Move(w[0], w[1], x, y);
+                case "network":
+                    if (w.Length != 2 || (w[1] != "on" && w[1] != "off"))
+                        return Error("usage: network on|off");
+                    EngineHost.Reachability = w[1] == "on" ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+                    return Frame();
                 case "show":
                     return Need(w, 2) ?? Show(w[1]);
+                case "where":
+                    return Need(w, 2) ?? Where(w[1]);
                 case "quit":
                     return "bye";
                 default:
@@ -86,6 +97,11 @@ namespace Host
         static string Error(string message)
         {
             return "error: " + message;
+        }
+
+        static bool Number(string word, out float value)
+        {
+            return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
         }
 
         static string Frame()
@@ -202,11 +218,49 @@ namespace Host
             var toggle = obj == null ? null : obj.GetComponent<Toggle>();
             if (toggle == null)
                 return Error("no toggle " + name);
+            if (!obj.activeInHierarchy)
+                return Error(name + " is not active");
             toggle.isOn = on;
             return Frame();
         }
 
-        /// <summary>The object and its active children, one line each: state, text, sprite, button.</summary>
+        // 2D physics is not simulated: the host sets where a body is and how fast it moves.
+        static string Move(string command, string name, float x, float y)
+        {
+            var obj = Find(name);
+            if (obj == null)
+                return Error("no object " + name);
+            var body = obj.GetComponent<Rigidbody2D>();
+            if (command == "place")
+                obj.transform.position = new Vector3(x, y, obj.transform.position.z);
+            else if (body != null)
+                body.velocity = new Vector2(x, y);
+            else
+                return Error(name + " has no Rigidbody2D");
+            return Frame();
+        }
+
+        /// <summary>One line: world position, rotation around z, scale, and the body's velocity when it has one.</summary>
+        static string Where(string name)
+        {
+            var obj = Find(name);
+            if (obj == null)
+                return Error("no object " + name);
+            var t = obj.transform;
+            var q = t.rotation;
+            float angle = (float)(Math.Atan2(q.z, q.w) * 360 / Math.PI);
+            angle += angle > 180 ? -360 : angle <= -180 ? 360 : 0;
+            string line = name + " position=" + Pair(t.position.x, t.position.y) + " rotation=" + Round(angle)
+                + " scale=" + Pair(t.lossyScale.x, t.lossyScale.y);
+            var body = obj.GetComponent<Rigidbody2D>();
+            return body == null ? line : line + " velocity=" + Pair(body.velocity.x, body.velocity.y);
+        }
+
+        static string Pair(float x, float y) => "(" + Round(x) + ", " + Round(y) + ")";
+
+        static string Round(float value) => ((float)Math.Round(value, 2) + 0f).ToString(CultureInfo.InvariantCulture);
+
+        /// <summary>The object and its active children, one line each: state, text, image, sprite, texture, sound, button.</summary>
         static string Show(string name)
         {
             var obj = Find(name);
@@ -231,6 +285,15 @@ namespace Host
             var image = obj.GetComponent<Image>();
             if (image != null && image.sprite != null)
                 lines.Append(" image=").Append(image.sprite.name);
+            var sprite = obj.GetComponent<SpriteRenderer>();
+            if (sprite != null && sprite.sprite != null)
+                lines.Append(" sprite=").Append(sprite.sprite.name);
+            var renderer = obj.GetComponent<Renderer>();
+            if (renderer != null && renderer.sharedMaterial != null && renderer.sharedMaterial.mainTexture != null)
+                lines.Append(" texture=").Append(renderer.sharedMaterial.mainTexture.name);
+            var audio = obj.GetComponent<AudioSource>();
+            if (audio != null)
+                lines.Append(audio.mute ? " audio[muted]" : " audio");
             var button = obj.GetComponent<Button>();
             if (button != null)
                 lines.Append(button.interactable ? " button" : " button[disabled]");

@@ -185,7 +185,10 @@ namespace Host
 
             var notFit = Collider<BoxCollider2D>(Make.Obj("check_not_fit_foot", player.transform, false), null, true);
             notFit.AddComponent<CheckNotFitFoot>();
-            Make.Obj("fx_player_train", player.transform).AddComponent<ParticleSystem>();
+            // The trail is drawn with the skins' trail material: a bought effect sets its texture.
+            var trail = Make.Obj("fx_player_train", player.transform);
+            trail.AddComponent<ParticleSystem>();
+            trail.AddComponent<ParticleSystemRenderer>().sharedMaterial = GameObject.Find("obj_global").GetComponent<ChangeSkin>().matFx;
             return player;
         }
 

@@ -43,6 +43,8 @@ namespace Host
             collection.allCraftedIcon = Art.Sprites("spr_collection_crafted", CollectionItems);
             Make.Add<FBHandler>("model_fb");
             Make.Add<DebugBones>("model_debug");
+            // The SDK keeps its "Chartboost" object across scenes; the in-play ads model sits on it.
+            Object.DontDestroyOnLoad(Make.Add<ModelChartboost>("Chartboost"));
         }
 
         static void AddSkins(ChangeSkin skins)

@@ -4,7 +4,7 @@ namespace Host
 {
     /// <summary>
     /// The models, the dialog queue and the sounds that the menu and the level scenes both hold. The models kept
-    /// across scenes (analytics, quests, collection, Facebook, debug) live in the loading scene.
+    /// across scenes (analytics, quests, collection, Facebook, debug, Chartboost) live in the loading scene.
     /// </summary>
     public static class Models
     {
@@ -28,7 +28,6 @@ namespace Host
             vk.AddComponent<VKHandler>();
             vk.AddComponent<GameSerialization>();
             vk.AddComponent<PicLoader>();
-            Make.Add<ModelChartboost>("Chartboost");
 
             // The queue holds a Locking so it can see whether input is locked.
             var queue = Make.Add<QueueController>("obj_queue_controller");

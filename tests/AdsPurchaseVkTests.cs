@@ -124,6 +124,26 @@ public class AdsPurchaseVkTests
         }
     }
 
+    // Job 21: the in-play ads model stays across scenes, so a level started a minute later shows a new ad.
+    [Fact]
+    public void ALevelAMinuteLaterShowsANewInPlayAd()
+    {
+        Play.Start();
+        Play.Find("obj_global").GetComponent<LevelXmlParser>().UpdateValueSave("player_info", "max_level", "2");
+        Launcher.Start(Play.DataPath);
+        string Icon() => Play.Run("show element_second_plan_9_0/second_banner_1_icon");
+
+        Click("btn_lvl_2");
+        Play.Frames(60);
+        string first = Icon();
+        Play.Frames(3600);
+        Click("obj_canvas_button_retry");
+        Play.Frames(60);
+
+        Assert.Contains("sprite=", first);
+        Assert.NotEqual(first, Icon());
+    }
+
     [Fact]
     public void VkLoginThenInviteListFillsTheSlots()
     {

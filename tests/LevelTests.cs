@@ -124,12 +124,12 @@ public class LevelTests
         Ok("send obj_common PlayerJump");
         float headJump = body.velocity.y;
         Assert.True(headJump > 0);
-        body.velocity = Vector2.zero;
-        Player.transform.position += new Vector3(0, 3);
+        Ok("velocity player 0 0");
+        Ok("place player 0 -0.84");
         Play.Frames(10);
         Ok("send obj_common PlayerJump");
         Assert.Equal(0f, body.velocity.y);
-        Player.transform.position -= new Vector3(0, 3);
+        Ok("place player 0 -3.84");
 
         PickUp(2);
         Assert.True(Active("part_body"));
@@ -173,13 +173,12 @@ public class LevelTests
         StartLevel(2);
         PickUp(2, 7);
         var body = Player.GetComponent<Rigidbody2D>();
-        Player.transform.position += new Vector3(0, 3);
-        Play.Frames(1);
+        Ok("place player 0 -0.84");
 
         var lifts = new List<float>();
         for (int i = 0; i < 3; i++)
         {
-            body.velocity = Vector2.zero;
+            Ok("velocity player 0 0");
             Ok("send obj_common PlayerJump");
             lifts.Add(body.velocity.y);
             Play.Frames(10);
@@ -259,17 +258,14 @@ public class LevelTests
     {
         StartLevel(2);
         PickUp(2);
-        var body = Player.GetComponent<Rigidbody2D>();
 
         Touch("ground_leaf_soft");
-        body.velocity = new Vector2(0, -30);
-        Play.Frames(1);
+        Ok("velocity player 0 -30");
         Ok("hit " + Shape + " ground_line_0_4");
         Assert.True(Active("part_body"));
 
         Ok("leave " + Shape + " ground_leaf_soft");
-        body.velocity = new Vector2(0, -30);
-        Play.Frames(1);
+        Ok("velocity player 0 -30");
         Ok("hit " + Shape + " ground_line_0_4");
         Assert.False(Active("part_body"));
         Assert.Single(Field("Item1"));
@@ -295,9 +291,7 @@ public class LevelTests
     public void TheVikingKnocksTheHeroBack()
     {
         StartLevel(2);
-        var viking = Play.Find("element_19_3").transform.position;
-        Player.transform.position = viking - new Vector3(0.9f, 0);
-        Play.Frames(1);
+        Ok("place player 23.42 -3.84");
 
         Ok("touch element_19_3 " + Shape);
         Play.Frames(1);
@@ -632,12 +626,12 @@ public class LevelTests
         Assert.Equal(halfWidth - 0.64f, camera.position.x, 2);
         Assert.Equal(-5 * 1.28f + 4f + 0.64f, camera.position.y, 2);
 
-        Player.transform.position = new Vector3(16f, Player.transform.position.y);
+        Ok("place player 16 -3.84");
         Play.Frames(120);
         Assert.Equal(16f, camera.position.x, 1);
         Assert.Equal(camera.position.x * 0.8f, Play.Find("obj_background_plane").transform.position.x, 2);
 
-        Player.transform.position = new Vector3(100f, Player.transform.position.y);
+        Ok("place player 100 -3.84");
         Play.Frames(120);
         Assert.Equal(27 * 1.28f - halfWidth - 0.64f, camera.position.x, 2);
     }

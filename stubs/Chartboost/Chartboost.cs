@@ -1,4 +1,5 @@
-// Stand-in for the Chartboost SDK (ChartboostSDK: Chartboost, CBLocation, CBInPlay): in-play ads with a blank 256x256 icon; show and click are printed.
+// Stand-in for the Chartboost SDK (ChartboostSDK: Chartboost, CBLocation, CBInPlay): in-play ads with a blank 256x256 icon
+// named after the ad's number, cached again after each one handed out (the Auto setting); show and click are printed.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -23,10 +24,10 @@ namespace ChartboostSDK
         public Texture2D appIcon;
         readonly CBLocation location;
 
-        internal CBInPlay(CBLocation location)
+        internal CBInPlay(CBLocation location, int number)
         {
             this.location = location;
-            appIcon = new Texture2D(256, 256);
+            appIcon = new Texture2D(256, 256) { name = "inplay_icon_" + number };
         }
 
         public void show()
@@ -43,19 +44,20 @@ namespace ChartboostSDK
     public static class Chartboost
     {
         static readonly Dictionary<CBLocation, CBInPlay> cached = new Dictionary<CBLocation, CBInPlay>();
+        static int count;
 
         public static void cacheInPlay(CBLocation location)
         {
-            cached[location] = new CBInPlay(location);
+            cached[location] = new CBInPlay(location, ++count);
             Debug.Log("[Chartboost] in-play ad cached at " + location);
         }
 
-        // Hands out the cached ad once; null until cacheInPlay runs again.
+        // Hands out the cached ad once and caches the next, as the Auto in-play setting does; null before cacheInPlay.
         public static CBInPlay getInPlay(CBLocation location)
         {
             CBInPlay ad;
             if (!cached.TryGetValue(location, out ad)) return null;
-            cached.Remove(location);
+            cacheInPlay(location);
             return ad;
         }
 
@@ -63,6 +65,7 @@ namespace ChartboostSDK
         static void ResetState()
         {
             cached.Clear();
+            count = 0;
         }
     }
 }

@@ -16,9 +16,10 @@ namespace UnityEngine
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
 
+        // The sprite takes its texture's name, so the host can tell one icon from another.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite { texture = texture, rect = rect, name = texture.name };
         }
     }
 

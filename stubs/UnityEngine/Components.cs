@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: components with no behaviour here (Camera, ParticleSystem, SpriteRenderer, TextMesh).
+// Stand-in for the Unity engine: components with no behaviour here (Camera, ParticleSystem, Renderer, ParticleSystemRenderer, SpriteRenderer, TextMesh).
 namespace UnityEngine
 {
     public class Camera : Behaviour
@@ -10,7 +10,16 @@ namespace UnityEngine
     {
     }
 
-    public class SpriteRenderer : Component
+    public class Renderer : Component
+    {
+        public Material sharedMaterial;
+    }
+
+    public class ParticleSystemRenderer : Renderer
+    {
+    }
+
+    public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
     }

@@ -81,7 +81,7 @@ namespace UnityEngine
             set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        internal Vector3 lossyScale
+        public Vector3 lossyScale
         {
             get
             {
