@@ -48,7 +48,7 @@ public class DialogTests
         Assert.True(Shown("dlg_bank"));
         Assert.Equal("dlg_bank", Play.Find("int_panel_goldkey").transform.parent.name);
 
-        EngineHost.Reachability = NetworkReachability.NotReachable;
+        Assert.Equal("ok", Play.Run("network off"));
         Click("btn_bank_earn");
         Assert.True(Shown("dlg_info"));
         Assert.Equal(Row("str_info_internet_disconnect"), Text("txt_info_message"));
@@ -246,7 +246,7 @@ public class DialogTests
         StartWith(5, 0);
         Click("int_panel_skins");
         Click("skin_slot_1/btn_slot_buy");
-        EngineHost.Reachability = NetworkReachability.NotReachable;
+        Assert.Equal("ok", Play.Run("network off"));
         foreach (string button in new[] { "btn_deficit_buy", "btn_deficit_earn" })
         {
             Click(button);

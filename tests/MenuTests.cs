@@ -124,7 +124,7 @@ public class MenuTests
         Assert.True(Play.Find("dlg_opening_active").activeSelf);
         Assert.False(Play.Find("model_level").GetComponent<ModelLevel>().GetValue("world2", "world_unlock", false));
 
-        EngineHost.Reachability = NetworkReachability.NotReachable;
+        Assert.Equal("ok", Play.Run("network off"));
         Play.Run("click btn_opening_fast_unlock");
         Assert.Equal(Row("str_info_internet_disconnect"), Label("txt_info_message"));
 
