@@ -173,7 +173,7 @@ public class DialogVKSettings : MonoBehaviour
 		
 		// GetComponentsInChildren includes objContent itself, so it is skipped by name and only
 		// slots are destroyed.
-		Transform[] transforms = objContent.GetComponentsInChildren<Transform>();
+		Transform[] transforms = objContent.GetComponentsInChildren<Transform>(true);
 		foreach (Transform child in transforms) {				
 			if (child.gameObject.name != objContent.name) {
 				Destroy(child.gameObject);
@@ -290,6 +290,7 @@ public class DialogVKSettings : MonoBehaviour
 			// The flag is cleared first so the logout and message happen only once per set.
 			globalManager.isTokenResponse = false;
 			com.telrevik.vk.VKontakte.logout();
+			CheckLogIn();
 			dlgInfo.Show("str_vksetting_response", false);
 		}
 	}

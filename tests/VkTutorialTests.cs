@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -6,8 +8,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// VK from the settings (invite, group join, logout, the expired-token notice) and the level tutorials (level 1
-/// events, the hint and retry tutorials and the repassing tutorial of level 2), played through the host.
+/// VK from the settings (invite, group join, logout, the reopened friends list, the expired token) and the level
+/// tutorials (level 1 events, the hint and retry tutorials and the repassing tutorial of level 2), played through the host.
 /// </summary>
 public class VkTutorialTests
 {
@@ -86,27 +88,63 @@ public class VkTutorialTests
         Assert.False(Active("btn_vksetting_friends"));
     }
 
-    // Job 18: an expired token logs out and tells it once, on the next scene.
+    // Job 18: a friends list opened again holds each friend once, each with the picture VK gave (100x100).
     [Fact]
-    public void ExpiredVkTokenLogsOutAndTellsOnceOnTheNextScene()
+    public void ReopenedFriendsListHoldsEachFriendOnceWithItsPicture()
     {
         OpenVk();
         Ok("click btn_vksetting_login");
-        Ok("send obj_global VKTokenResponse expired");
-        Ok("click btn_vksetting_close");
-        Ok("click btn_settings_close");
+        Ok("click btn_vksetting_friends");
+        Ok("click btn_vksetting_friends_back");
+        Ok("click btn_vksetting_friends");
 
-        Ok("click btn_lvl_1");
-        WaitFor("level");
-        Assert.True(Active("dlg_info_active"));
-        Assert.Equal(Row("str_vksetting_response"), Label("txt_info_message"));
-        Assert.False(Play.Find("model_vk").GetComponent<VKHandler>().IsLoggedIn());
+        Transform content = Play.Find("obj_vksetting_friends_content").transform;
+        Assert.Equal(3, content.childCount);
+        for (int i = 0; i < content.childCount; i++)
+            Assert.Equal(100, content.GetChild(i).Find("spr_dialog_icon_user").GetComponent<Image>().sprite.texture.width);
+    }
 
-        Ok("click btn_info_close");
-        Touch("element_8_0");
-        Ok("click btn_win_next");
-        WaitFor("menu");
-        Assert.False(Active("dlg_info_active"));
+    // Job 18: the token runs out (the account's token_expires_in, cut to 5 s in the stand-in's copy beside the tests),
+    // so VK leaves the friends list unanswered; the next scene logs out, shows it in the settings and tells it once.
+    [Fact]
+    public void ExpiredVkTokenLogsOutAndTellsOnceOnTheNextScene()
+    {
+        string account = Path.Combine(AppContext.BaseDirectory, "VK", "vk_account.json");
+        string shipped = File.ReadAllText(account);
+        try
+        {
+            File.WriteAllText(account, shipped.Replace("\"token_expires_in\": 600", "\"token_expires_in\": 5"));
+            OpenVk();
+            Ok("click btn_vksetting_login");
+            Play.Frames(300);
+            Ok("click btn_vksetting_friends");
+            Assert.True(Active("txt_vksetting_friends_loading"));
+            Ok("click btn_vksetting_friends_back");
+            Ok("click btn_vksetting_close");
+            Ok("click btn_settings_close");
+
+            Ok("click btn_lvl_1");
+            WaitFor("level");
+            Assert.True(Active("dlg_info_active"));
+            Assert.Equal(Row("str_vksetting_response"), Label("txt_info_message"));
+            Ok("click btn_info_close");
+            Ok("click btn_settings");
+            Assert.True(Active("btn_settings_fb"));
+            Ok("click btn_settings_vk");
+            Assert.Equal(Row("str_vksetting_login"), Label("txt_vksetting_log_state"));
+            Assert.Equal("", Label("txt_vksetting_first_name"));
+            Ok("click btn_vksetting_close");
+            Ok("click btn_settings_close");
+
+            Touch("element_8_0");
+            Ok("click btn_win_next");
+            WaitFor("menu");
+            Assert.False(Active("dlg_info_active"));
+        }
+        finally
+        {
+            File.WriteAllText(account, shipped);
+        }
     }
 
     // Job 20: level 1's tutorial steps are sent and saved once, also when replayed after a restart.

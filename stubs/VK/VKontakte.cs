@@ -1,4 +1,4 @@
-// Stand-in for the VK (VKontakte) SDK (com.telrevik.vk.VKontakte): a session and API answers in VK's {"response": ...} shape, from vk_account.json.
+// Stand-in for the VK (VKontakte) SDK (com.telrevik.vk.VKontakte): a session whose token expires and API answers in VK's {"response": ...} shape, from vk_account.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,15 +13,20 @@ namespace com.telrevik.vk
         static bool loggedIn;
         static JsonData account;
         static int lastRequestId;
+        static Action<string> tokenRefused;
+        static float tokenExpires;
 
-        // GlobalManager: told when the session's token is no longer accepted (this stand-in's token never expires).
+        // GlobalManager: told when VK refuses the session's token. Here a login's token lasts the account's
+        // token_expires_in seconds of game time; an API call after that calls this with the method's name instead of answering.
         public static void SetResponseToken(Action<string> callback)
         {
+            tokenRefused = callback;
         }
 
         public static void login(Action<string> callback)
         {
             loggedIn = true;
+            tokenExpires = Time.time + (int)Account()["token_expires_in"];
             Debug.Log("[VK] logged in as " + Account()["player"]["id"]);
             callback("AUTH_SUCCESSFUL");
         }
@@ -47,6 +52,12 @@ namespace com.telrevik.vk
         public static void Api(string method, Dictionary<string, object> param, Action<object> callback)
         {
             Debug.Log("[VK] api " + method + " " + JsonMapper.ToJson(param));
+            if (loggedIn && Time.time >= tokenExpires)
+            {
+                Debug.Log("[VK] token expired");
+                tokenRefused(method);
+                return;
+            }
             var answer = new JsonData();
             string fields = param.ContainsKey("fields") ? Convert.ToString(param["fields"]) : string.Empty;
             switch (method)
@@ -184,11 +195,14 @@ namespace com.telrevik.vk
             buffer[at + 3] = (byte)value;
         }
 
-        // Called by EngineHost.Reset: nobody is logged in.
+        // Called by EngineHost.Reset: nobody is logged in, and the account file is read again.
         static void ResetState()
         {
             loggedIn = false;
+            account = null;
             lastRequestId = 0;
+            tokenRefused = null;
+            tokenExpires = 0f;
         }
     }
 }
