@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -104,47 +102,37 @@ public class VkTutorialTests
             Assert.Equal(100, content.GetChild(i).Find("spr_dialog_icon_user").GetComponent<Image>().sprite.texture.width);
     }
 
-    // Job 18: the token runs out (the account's token_expires_in, cut to 5 s in the stand-in's copy beside the tests),
-    // so VK leaves the friends list unanswered; the next scene logs out, shows it in the settings and tells it once.
+    // Job 18: the token runs out (the account's token_expires_in, ten minutes of game time), so VK leaves the friends
+    // list unanswered; the next scene logs out, shows it in the settings and tells it once.
     [Fact]
     public void ExpiredVkTokenLogsOutAndTellsOnceOnTheNextScene()
     {
-        string account = Path.Combine(AppContext.BaseDirectory, "VK", "vk_account.json");
-        string shipped = File.ReadAllText(account);
-        try
-        {
-            File.WriteAllText(account, shipped.Replace("\"token_expires_in\": 600", "\"token_expires_in\": 5"));
-            OpenVk();
-            Ok("click btn_vksetting_login");
-            Play.Frames(300);
-            Ok("click btn_vksetting_friends");
-            Assert.True(Active("txt_vksetting_friends_loading"));
-            Ok("click btn_vksetting_friends_back");
-            Ok("click btn_vksetting_close");
-            Ok("click btn_settings_close");
+        OpenVk();
+        Ok("click btn_vksetting_login");
+        Play.Frames(36000);
+        Ok("click btn_vksetting_friends");
+        Assert.True(Active("txt_vksetting_friends_loading"));
+        Ok("click btn_vksetting_friends_back");
+        Ok("click btn_vksetting_close");
+        Ok("click btn_settings_close");
 
-            Ok("click btn_lvl_1");
-            WaitFor("level");
-            Assert.True(Active("dlg_info_active"));
-            Assert.Equal(Row("str_vksetting_response"), Label("txt_info_message"));
-            Ok("click btn_info_close");
-            Ok("click btn_settings");
-            Assert.True(Active("btn_settings_fb"));
-            Ok("click btn_settings_vk");
-            Assert.Equal(Row("str_vksetting_login"), Label("txt_vksetting_log_state"));
-            Assert.Equal("", Label("txt_vksetting_first_name"));
-            Ok("click btn_vksetting_close");
-            Ok("click btn_settings_close");
+        Ok("click btn_lvl_1");
+        WaitFor("level");
+        Assert.True(Active("dlg_info_active"));
+        Assert.Equal(Row("str_vksetting_response"), Label("txt_info_message"));
+        Ok("click btn_info_close");
+        Ok("click btn_settings");
+        Assert.True(Active("btn_settings_fb"));
+        Ok("click btn_settings_vk");
+        Assert.Equal(Row("str_vksetting_login"), Label("txt_vksetting_log_state"));
+        Assert.Equal("", Label("txt_vksetting_first_name"));
+        Ok("click btn_vksetting_close");
+        Ok("click btn_settings_close");
 
-            Touch("element_8_0");
-            Ok("click btn_win_next");
-            WaitFor("menu");
-            Assert.False(Active("dlg_info_active"));
-        }
-        finally
-        {
-            File.WriteAllText(account, shipped);
-        }
+        Touch("element_8_0");
+        Ok("click btn_win_next");
+        WaitFor("menu");
+        Assert.False(Active("dlg_info_active"));
     }
 
     // Job 20: level 1's tutorial steps are sent and saved once, also when replayed after a restart.

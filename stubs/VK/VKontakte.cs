@@ -195,11 +195,10 @@ namespace com.telrevik.vk
             buffer[at + 3] = (byte)value;
         }
 
-        // Called by EngineHost.Reset: nobody is logged in, and the account file is read again.
+        // Called by EngineHost.Reset: nobody is logged in.
         static void ResetState()
         {
             loggedIn = false;
-            account = null;
             lastRequestId = 0;
             tokenRefused = null;
             tokenExpires = 0f;
