@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// The bank's keys by rewarded video and by purchase, the ad removal, and VK login with the invite list, played in
-/// the menu scene.
+/// the menu scene; the in-play ad, on a level.
 /// </summary>
 public class AdsPurchaseVkTests
 {
