@@ -46,6 +46,18 @@ public class VkTutorialTests
         Ok("touch " + shape + " " + other);
     }
 
+    // A player who has reached level 2 closes the menu's tutorial and starts level 2, with its free-hint tutorial up.
+    static void StartLevelTwo()
+    {
+        Play.Start();
+        Play.Find("obj_global").GetComponent<LevelXmlParser>().UpdateValueSave("player_info", "max_level", "2");
+        Host.Launcher.Start(Play.DataPath);
+        Play.Frames(40);
+        Ok("key escape");
+        Ok("click btn_lvl_2");
+        WaitFor("level");
+    }
+
     static void OpenVk()
     {
         Play.Start();
@@ -163,13 +175,7 @@ public class VkTutorialTests
     [Fact]
     public void OneTapOnTheHintTutorialGivesOnlyTheFreeHint()
     {
-        Play.Start();
-        Play.Find("obj_global").GetComponent<LevelXmlParser>().UpdateValueSave("player_info", "max_level", "2");
-        Host.Launcher.Start(Play.DataPath);
-        Play.Frames(40);
-        Ok("key escape");
-        Ok("click btn_lvl_2");
-        WaitFor("level");
+        StartLevelTwo();
         var goldkey = Play.Find("model_goldkey").GetComponent<ModelGoldkey>();
         goldkey.ChangeCount(4);
 
@@ -186,13 +192,7 @@ public class VkTutorialTests
     [Fact]
     public void LevelTwoShowsTheHintAndRetryTutorialsThenTheRepassingOneOnItsFirstWin()
     {
-        Play.Start();
-        Play.Find("obj_global").GetComponent<LevelXmlParser>().UpdateValueSave("player_info", "max_level", "2");
-        Host.Launcher.Start(Play.DataPath);
-        Play.Frames(40);
-        Ok("key escape");
-        Ok("click btn_lvl_2");
-        WaitFor("level");
+        StartLevelTwo();
 
         Assert.Equal(Row("str_tutorial_hint_free"), Label("txt_tutorial_dialog_message"));
         Assert.False(Active("obj_canvas_tutorial_clk"));
