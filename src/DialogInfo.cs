@@ -68,8 +68,8 @@ public class DialogInfo : MonoBehaviour {
 	public void Hide(System.Action func_after_hide) {
 		funcAfterHide = func_after_hide;
 		Hide();
-		// Only dialogs queued with a close callback are removed from the queue here.
-		if (!isHideClose) {
+		// A dialog shown with hide_close has no close button, so it leaves the queue here.
+		if (isHideClose) {
 			queueController.RemoveCurrentDialog();
 		}
 	}

@@ -137,6 +137,7 @@ public class DialogQuest : MonoBehaviour
             }
             else
             {
+                slot.transform.Find("btn_slot_get").gameObject.SetActive(true);
                 slot.transform.Find("txt_slot_progress_count").gameObject.SetActive(false);
                 slot.transform.Find("spr_slot_progress_fill").gameObject.SetActive(false);
             }

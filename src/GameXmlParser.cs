@@ -65,6 +65,7 @@ public class GameXmlParser : MonoBehaviour {
 			
 			string persistantPath = Application.persistentDataPath + "/strings" + lang + ".xml";
 			System.IO.File.WriteAllBytes (persistantPath, reader.bytes);
+			reader.Dispose();
 
 			path = persistantPath;	
 		}
@@ -89,6 +90,8 @@ public class GameXmlParser : MonoBehaviour {
 		switch(sl) 
 		{
 		case SystemLanguage.Chinese :
+		case SystemLanguage.ChineseSimplified:
+		case SystemLanguage.ChineseTraditional:
 			lang = "ch";
 		break;
 		case SystemLanguage.German:
@@ -217,7 +220,7 @@ public class GameXmlParser : MonoBehaviour {
 			for(int j = 0; j < texts_mesh.Length; j++) 
 			{
 				if(xId.InnerText == texts_mesh[j].text) 
-					texts_mesh[j].text = xText.InnerText;
+					texts_mesh[j].text = xText.InnerText.Replace("\\n", "\n");
 			}
 		}
 	}

@@ -157,22 +157,22 @@ public class LevelXmlParser : MonoBehaviour
                     else
                     if (levelData.LocalName == "pos_x")
                     {
-                        elementData.pos_x = float.Parse(levelData.InnerText);
+                        elementData.pos_x = float.Parse(levelData.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
                     if (levelData.LocalName == "pos_y")
                     {
-                        elementData.pos_y = float.Parse(levelData.InnerText);
+                        elementData.pos_y = float.Parse(levelData.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
                     if (levelData.LocalName == "target_x")
                     {
-                        elementData.target_x = float.Parse(levelData.InnerText);
+                        elementData.target_x = float.Parse(levelData.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
                     if (levelData.LocalName == "target_y")
                     {
-                        elementData.target_y = float.Parse(levelData.InnerText);
+                        elementData.target_y = float.Parse(levelData.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
 

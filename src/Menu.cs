@@ -837,8 +837,8 @@ public class Menu : MonoBehaviour
             // other level gets a fanfare on its button.
             if (unlock_level % oneScreenLevelCount == 1) // unlock new world
             {
-                // numCurrentScreen is never changed from 1, so this always targets scr_2.
-                GameObject obj = GameObject.Find("scr_" + (numCurrentScreen + 1));
+                // The screen that holds the unlocked level, e.g. level 16 gives scr_2.
+                GameObject obj = GameObject.Find("scr_" + ((unlock_level - 1) / oneScreenLevelCount + 1));
                 if (obj != null)
                 {
                     Vector3 obj_poss = new Vector3(obj.transform.position.x, obj.transform.position.y, obj.transform.position.z);

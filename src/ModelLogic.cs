@@ -4,8 +4,8 @@ public class ModelLogic : MonoBehaviour {
 
 	private LevelXmlParser levelData;
 
-	// Use this for initialization
-	void Start () {
+	// Awake, so the parser is set before any other component's Start reads a parameter.
+	void Awake () {
 
 		levelData = GameObject.Find("obj_global").GetComponent<LevelXmlParser>();
 	}

@@ -116,8 +116,8 @@ public class PanelStars : MonoBehaviour
 			// second.
 			if (Mathf.Abs (currentTime - currentTimeInt) < 0.04)
 			{
-				UpdateTime ();
 				currentRoundTime = currentTimeInt;
+				UpdateTime ();
 			}
 			currentTime += Time.deltaTime;
 		}

@@ -48,6 +48,7 @@ public class PicLoader : MonoBehaviour
 
 		yield return www;
 		callback(profileId, www.texture);
+		www.Dispose();
 	}
 
 	private void LoadPictureURL(string profileId, string url, LoadPictureCallback callback)
@@ -103,6 +104,7 @@ public class PicLoader : MonoBehaviour
 		// The callback runs before the counter increments, so the callback compares against count
 		// + 1.
 		callback(profileId, www.texture);
+		www.Dispose();
 		countLoadTexFriends++;
 	}
 

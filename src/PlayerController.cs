@@ -463,7 +463,7 @@ public class PlayerController : MonoBehaviour {
                 if (number_part == 1) { //Если отбрасывается туловище - ко всем частям применяется каско в инвентарь
                     if (partsBody.Hands) { gameController.GetComponent<GameController>().CloneInventary(2, -5000, -5000); partsBody.Hands = false; RemovePartBody(part_body_hand_1); RemovePartBody(part_body_hand_2); } //Руки
                     if (partsBody.Foots) { gameController.GetComponent<GameController>().CloneInventary(3, -5000, -5000); partsBody.Foots = false; RemovePartBody(part_body_foot_1); RemovePartBody(part_body_foot_2); jumpForceCurrent = 533f; } //Сила прыжка //Ноги
-                    if (partsBody.Item != 0) { gameController.GetComponent<GameController>().CloneInventary(partsBody.Item, -5000, -5000); partsBody.Item = 0; } //Предмет в руке
+                    if (partsBody.Item != 0) { gameController.GetComponent<GameController>().CloneInventary(partsBody.Item, -5000, -5000); partsBody.Item = 0; RemovePartBody(part_body_hand_2_item); } //Предмет в руке
                     if (partsBody.Wings) { gameController.GetComponent<GameController>().CloneInventary(6, -5000, -5000); partsBody.Wings = false; RemovePartBody(part_body_wing_1); RemovePartBody(part_body_wing_2); } //Крылья
                 }
                 partsBody.Trunk = false;

@@ -64,8 +64,8 @@ public class QueueController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// DialogInfo closes without leaving the queue (its Hide, or Hide(action) after a Show with
-	/// hide_close), so each frame a dialog whose "<name>_active" object is off is taken off here.
+	/// DialogInfo's Hide closes it without leaving the queue, so each frame a dialog whose
+	/// "<name>_active" object is off is taken off here.
 	/// </summary>
 	void DropHidden() {
 		dialogs.RemoveAll(IsHidden);

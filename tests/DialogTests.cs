@@ -69,8 +69,12 @@ public class DialogTests
         var quests = Play.Find("model_quest").GetComponent<ModelQuest>();
         int slot = quests.GetList().FindIndex(q => q.Category != ModelQuest.categoryWinOneLevel);
         var quest = quests.GetList()[slot];
-        quests.TryChangeProgress(quest.Category, -1, quest.ProgressMax);
         Assert.True(Play.Find("spr_panel_quest_sign").activeSelf);
+        // Seen unfinished first, the slot shows its progress instead of the get button.
+        Click("int_panel_quest");
+        Assert.False(Play.Find("quest_slot_" + slot).transform.Find("btn_slot_get").gameObject.activeSelf);
+        Click("btn_quest_close");
+        quests.TryChangeProgress(quest.Category, -1, quest.ProgressMax);
 
         Click("int_panel_quest");
         Assert.True(Shown("dlg_quest"));

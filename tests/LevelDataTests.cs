@@ -75,4 +75,24 @@ public class LevelDataTests
 
         Assert.True(Holds(parser, (x, y) => destructible.Contains(parser.GetElementId(x, y)) && parser.CompareElements(x, y, x + 1, y)));
     }
+
+    // Issue 25: the level files write decimals with a dot, so a device with a comma culture reads the same places.
+    [Fact]
+    public void HintPlacesReadTheSameUnderACommaDecimalCulture()
+    {
+        var parser = Parser();
+        parser.LoadLevelFromXml("level1");
+        float jump = parser.GetHintList().Single(hint => hint.Id == "HINT_JUMP").PosX;
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        try
+        {
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            parser.LoadLevelFromXml("level1");
+            Assert.Equal(jump, parser.GetHintList().Single(hint => hint.Id == "HINT_JUMP").PosX);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
 }

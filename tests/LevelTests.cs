@@ -324,11 +324,14 @@ public class LevelTests
         Ok("touch element_14_3 " + Shape);
         Assert.True(Play.Find("element_14_3").GetComponent<Animator>().GetBool("show_wish"));
 
-        PickUp(2);
+        PickUp(2, 3, 5);
+        Assert.True(Active("player_item"));
         Ok("touch element_14_3 " + Shape);
         Play.Frames(2);
         Assert.False(Active("part_body"));
         Assert.False(Active("element_hint_19"));
+        // The tool and the hand holding it go with the body.
+        Assert.False(Active("player_item"));
     }
 
     [Fact]

@@ -5,7 +5,7 @@ using System.IO;
 namespace UnityEngine
 {
     // Reads a file path or a file:// URL at once; any other URL ends with an error.
-    public sealed class WWW
+    public sealed class WWW : IDisposable
     {
         public WWW(string url)
         {
@@ -37,6 +37,9 @@ namespace UnityEngine
         }
 
         int BigEndian(int at) => bytes[at] << 24 | bytes[at + 1] << 16 | bytes[at + 2] << 8 | bytes[at + 3];
+
+        // Nothing native is held here.
+        public void Dispose() { }
 
         public static string EscapeURL(string s) => Uri.EscapeDataString(s).Replace("%20", "+");
     }
