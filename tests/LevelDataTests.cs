@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -83,16 +84,16 @@ public class LevelDataTests
         var parser = Parser();
         parser.LoadLevelFromXml("level1");
         float jump = parser.GetHintList().Single(hint => hint.Id == "HINT_JUMP").PosX;
-        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        var culture = CultureInfo.CurrentCulture;
         try
         {
-            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             parser.LoadLevelFromXml("level1");
             Assert.Equal(jump, parser.GetHintList().Single(hint => hint.Id == "HINT_JUMP").PosX);
         }
         finally
         {
-            System.Globalization.CultureInfo.CurrentCulture = culture;
+            CultureInfo.CurrentCulture = culture;
         }
     }
 }
