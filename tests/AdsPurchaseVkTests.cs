@@ -124,7 +124,7 @@ public class AdsPurchaseVkTests
         }
     }
 
-    // Job 21: the in-play ads model stays across scenes, so a level started a minute later shows a new ad.
+    // The in-play ads model stays across scenes, so a level started a minute later shows a new ad.
     [Fact]
     public void ALevelAMinuteLaterShowsANewInPlayAd()
     {

@@ -37,7 +37,7 @@ public class DialogTests
         Launcher.Start(Play.DataPath);
     }
 
-    // Job 11: the counter shows the saved keys and moves into the bank; offline, the bank answers with the message.
+    // The counter shows the saved keys and moves into the bank; offline, the bank answers with the message.
     [Fact]
     public void BankShowsTheKeysAndTellsWhenOffline()
     {
@@ -60,7 +60,7 @@ public class DialogTests
         Assert.Equal("obj_canvas", Play.Find("int_panel_goldkey").transform.parent.name);
     }
 
-    // Job 12: a quest completed by its game event gives its reward keys from the quest dialog; the slot waits for
+    // A quest completed by its game event gives its reward keys from the quest dialog; the slot waits for
     // tomorrow, and the panel's sign goes once all are seen and taken.
     [Fact]
     public void CompletedQuestGivesItsRewardKeys()
@@ -95,7 +95,7 @@ public class DialogTests
         Assert.False(Play.Find("spr_panel_quest_sign").activeSelf);
     }
 
-    // Job 13: an item with all its parts is crafted for keys (short of keys, the deficit dialog names the missing ones),
+    // An item with all its parts is crafted for keys (short of keys, the deficit dialog names the missing ones),
     // and the panel's sign for a full item goes.
     [Fact]
     public void FullItemIsCraftedForKeysAndAskedForWhenShort()
@@ -128,7 +128,7 @@ public class DialogTests
         Assert.Null(Play.Find("items_slot_0"));
     }
 
-    // Job 14: a skin is bought with keys (deficit when short), equipped, and both are kept in the save.
+    // A skin is bought with keys (deficit when short), equipped, and both are kept in the save.
     [Fact]
     public void SkinIsBoughtEquippedAndSaved()
     {
@@ -160,7 +160,7 @@ public class DialogTests
         Assert.False(Play.Find("skin_slot_1").transform.Find("btn_slot_buy").gameObject.activeSelf);
     }
 
-    // Job 14's trail effects, on their own tab: bought with keys, equipped onto the trail material, kept in the save.
+    // Trail effects, on their own tab: bought with keys, equipped onto the trail material, kept in the save.
     [Fact]
     public void TrailEffectIsBoughtAndAppliedToTheTrail()
     {
@@ -183,7 +183,7 @@ public class DialogTests
         Assert.True(skin.GetAllUnlockedFx()[1]);
     }
 
-    // Job 17: the music switch is saved and mutes the music, also after a restart; support opens its page; credits scroll.
+    // The music switch is saved and mutes the music, also after a restart; support opens its page; credits scroll.
     [Fact]
     public void SettingsSwitchesAreSavedAndSupportOpensItsPage()
     {
@@ -218,7 +218,7 @@ public class DialogTests
         }
     }
 
-    // Job 19: the settings' Facebook button logs in (only its button stays, with the logout hint) and out again;
+    // The settings' Facebook button logs in (only its button stays, with the logout hint) and out again;
     // the authentication dialog logs in and closes.
     [Fact]
     public void FacebookLogsInAndOutFromSettingsAndAuthentication()

@@ -5,7 +5,7 @@ using Xunit;
 
 public class LevelDataTests
 {
-    // Issue 11: the shipped logic and level files load through LevelXmlParser.
+    // The shipped logic and level files load through LevelXmlParser.
     [Fact]
     public void LevelAndLogicLoadThroughTheParser()
     {
@@ -35,7 +35,7 @@ public class LevelDataTests
     static bool Holds(LevelXmlParser parser, System.Func<int, int, bool> found) =>
         Enumerable.Range(0, parser.GetWidth()).Any(x => Enumerable.Range(0, parser.GetHeight()).Any(y => found(x, y)));
 
-    // Issue 21: ModelCollection binds a part of a collection item to each of levels 1 to 75.
+    // ModelCollection binds a part of a collection item to each of levels 1 to 75.
     [Fact]
     public void EveryLevelOfACollectionItemHoldsItsPart()
     {
@@ -48,7 +48,7 @@ public class LevelDataTests
         }
     }
 
-    // Issue 21: ModelQuest reads quest_1 to quest_N, and a slot's quest completes only by a category the scripts progress.
+    // ModelQuest reads quest_1 to quest_N, and a slot's quest completes only by a category the scripts progress.
     [Fact]
     public void EveryQuestHasACategoryTheGameProgresses()
     {
@@ -66,7 +66,7 @@ public class LevelDataTests
             Assert.Contains(quests["quest_" + i].Split(',').Single(p => p.StartsWith("category=")).Substring(9), progressed);
     }
 
-    // Issue 21: UpdateBorderGround shows a neighbour's edge again only beside a block of the same kind.
+    // UpdateBorderGround shows a neighbour's edge again only beside a block of the same kind.
     [Fact]
     public void LevelTwoHoldsTwoDestructibleBlocksOfOneKindSideBySide()
     {
@@ -77,7 +77,7 @@ public class LevelDataTests
         Assert.True(Holds(parser, (x, y) => destructible.Contains(parser.GetElementId(x, y)) && parser.CompareElements(x, y, x + 1, y)));
     }
 
-    // Issue 25: the level files write decimals with a dot, so a device with a comma culture reads the same places.
+    // The level files write decimals with a dot, so a device with a comma culture reads the same places.
     [Fact]
     public void HintPlacesReadTheSameUnderACommaDecimalCulture()
     {

@@ -74,7 +74,7 @@ public class LevelTests
         .Descendants("row").First(row => (string)row.Element("id") == id).Element("text").Value;
 
     // ------------------------------------------------------------------------------------------------------------
-    // Job 4: play a level
+    // Play a level
 
     [Fact]
     public void PlayingALevelBuildsItsGridAndCollectedKeysStayGone()
@@ -107,7 +107,7 @@ public class LevelTests
     }
 
     // ------------------------------------------------------------------------------------------------------------
-    // Job 5: control the hero
+    // Control the hero
 
     [Fact]
     public void TheHeroMovesFlipsJumpsFromTheGroundPicksUpPartsAndDigs()
@@ -188,7 +188,7 @@ public class LevelTests
         Assert.Equal(0f, lifts[2]);
     }
 
-    // Issue 7: each part number names its prefab.
+    // Each part number names its prefab.
     [Fact]
     public void CloneInventarySpawnsThePrefabEachNumberNames()
     {
@@ -204,7 +204,7 @@ public class LevelTests
     }
 
     // ------------------------------------------------------------------------------------------------------------
-    // Job 6: hazards and creatures
+    // Hazards and creatures
 
     [Fact]
     public void ThornsScatterTheParts()
@@ -253,7 +253,7 @@ public class LevelTests
         Assert.True(Active("dlg_fail_continue_active"));
     }
 
-    // Issue 16: the swamp takes the wings with the trunk, and the next touch kills the skull.
+    // The swamp takes the wings with the trunk, and the next touch kills the skull.
     [Fact]
     public void TheSwampTakesTheWingsWithTheOtherParts()
     {
@@ -364,7 +364,7 @@ public class LevelTests
         Assert.Equal(place.y, Player.transform.position.y, 3);
     }
 
-    // Issue 16: a checkpoint of an earlier play is gone after a retry; the respawn is at the level start.
+    // A checkpoint of an earlier play is gone after a retry; the respawn is at the level start.
     [Fact]
     public void AfterARetryTheHeroRespawnsAtTheStart()
     {
@@ -383,7 +383,7 @@ public class LevelTests
     }
 
     // ------------------------------------------------------------------------------------------------------------
-    // Job 7: pickups
+    // Pickups
 
     [Fact]
     public void KeysCollectionPartsAndTheAlmanacArePickedUp()
@@ -404,7 +404,7 @@ public class LevelTests
         Assert.Equal(Row("int_dlg_character_ghost_almanac_1"), Play.Find("txt_character_phrase").GetComponent<Text>().text);
     }
 
-    // Issue 16: the menu's key marker goes only once the level's gold key is taken, not for a part or the almanac.
+    // The menu's key marker goes only once the level's gold key is taken, not for a part or the almanac.
     [Fact]
     public void OnlyTheGoldKeyTakenClearsTheMenusKeyMarker()
     {
@@ -428,7 +428,7 @@ public class LevelTests
     }
 
     // ------------------------------------------------------------------------------------------------------------
-    // Job 8: win a level
+    // Win a level
 
     [Fact]
     public void WinningShowsTheStarsPaysTheRewardAndUnlocksTheNextLevel()
@@ -501,7 +501,7 @@ public class LevelTests
     }
 
     // ------------------------------------------------------------------------------------------------------------
-    // Job 9: fail and continue
+    // Fail and continue
 
     [Fact]
     public void AFailOffersARespawnForKeysThenTheFailScreen()
@@ -575,7 +575,7 @@ public class LevelTests
     }
 
     // ------------------------------------------------------------------------------------------------------------
-    // Job 10: hints
+    // Hints
 
     [Fact]
     public void TheFirstHintIsFreeTheNextCostKeysOrShowTheDeficit()
@@ -604,7 +604,7 @@ public class LevelTests
     }
 
     // ------------------------------------------------------------------------------------------------------------
-    // Job 21: ads
+    // Ads
 
     [Fact]
     public void LevelsShowTheNativeAdIconButTheTutorialLevelItsOwnPicture()
@@ -643,7 +643,7 @@ public class LevelTests
     }
 
     // ------------------------------------------------------------------------------------------------------------
-    // Job 22: replica bubbles
+    // Replica bubbles
 
     [Fact]
     public void ReplicaBubblesShowPhrasesBesideTheHeroUnlessSwitchedOff()
@@ -666,7 +666,7 @@ public class LevelTests
     }
 
     // ------------------------------------------------------------------------------------------------------------
-    // Job 23: camera and background
+    // Camera and background
 
     [Fact]
     public void TheCameraFollowsTheHeroWithinTheLevelAndTheSkyFollowsSlower()

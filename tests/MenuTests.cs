@@ -8,7 +8,7 @@ using Xunit;
 
 public class MenuTests
 {
-    // Job 2: 5 screens of 15 level buttons and a last screen; locked levels and worlds; paging by arrows and swipes.
+    // The menu has 5 screens of 15 level buttons and a last screen; locked levels and worlds; paging by arrows and swipes.
     [Fact]
     public void LevelSelectLocksLevelsAndPagesByArrowsAndSwipes()
     {
@@ -40,7 +40,7 @@ public class MenuTests
         Assert.False(Play.Find("btn_arrow_right").activeSelf);
     }
 
-    // Job 2's markers: stars won, a key still inside a passed level, a collection part not yet taken; the top level pulses.
+    // Menu markers: stars won, a key still inside a passed level, a collection part not yet taken; the top level pulses.
     [Fact]
     public void LevelButtonsMarkStarsKeysAndPartsFromTheSave()
     {
@@ -68,7 +68,7 @@ public class MenuTests
         Assert.False(Play.Find("btn_lvl_collect_1").activeSelf);
     }
 
-    // Job 2's unlock effect: back from a win the new level gets a fanfare, removed when the page changes.
+    // Unlock effect: back from a win the new level gets a fanfare, removed when the page changes.
     [Fact]
     public void UnlockedLevelGetsAFanfareUntilThePageChanges()
     {
@@ -85,7 +85,7 @@ public class MenuTests
         Assert.Null(GameObject.Find("fx_unlock_level"));
     }
 
-    // Job 3: with the stars a world asks for, its lock opens it for keys.
+    // With the stars a world asks for, its lock opens it for keys.
     [Fact]
     public void AWorldOpensForKeysWhenTheStarsSuffice()
     {
@@ -106,7 +106,7 @@ public class MenuTests
         Assert.NotNull(GameObject.Find("fx_unlock_world"));
     }
 
-    // Job 3's other ends: keys short, stars short, the unpaid store, no network; the world stays locked.
+    // World lock, the other ends: keys short, stars short, the unpaid store, no network; the world stays locked.
     [Fact]
     public void AWorldStaysLockedOnDeficitsTheUnpaidStoreAndNoNetwork()
     {
@@ -136,7 +136,7 @@ public class MenuTests
         Assert.True(Play.Find("scr_2_lock").activeSelf);
     }
 
-    // Job 15 (issue 10): the panel counts down from the saved start; the chosen bonus adds 1-3 keys and restarts it.
+    // The panel counts down from the saved start; the chosen bonus adds 1-3 keys and restarts it.
     [Fact]
     public void DailyBonusCountsDownFromTheSaveAndGivesOneToThreeKeys()
     {
@@ -165,7 +165,7 @@ public class MenuTests
         Assert.Equal(43200, Play.Find("model_level").GetComponent<ModelLevel>().GetValue("bonus", "counter", (double)0));
     }
 
-    // Job 16 (issue 10): a later menu start shows the daily phrase once its saved time is due; closing it sets the next.
+    // A later menu start shows the daily phrase once its saved time is due; closing it sets the next.
     [Fact]
     public void ASecondMenuStartShowsTheCharacterPhraseOnceDue()
     {
@@ -196,7 +196,7 @@ public class MenuTests
         }
     }
 
-    // Job 20: after level 2 the menu points at the quest panel; its click opens the quests, and the hint is saved as done.
+    // After level 2 the menu points at the quest panel; its click opens the quests, and the hint is saved as done.
     [Fact]
     public void MenuTutorialAfterLevelTwoShowsOnceAndOpensTheQuests()
     {
@@ -217,7 +217,7 @@ public class MenuTests
         Assert.False(Play.Find("dlg_tutorial_active").activeSelf);
     }
 
-    // Job 20's order: which menu tutorial comes first for the level reached.
+    // Which menu tutorial comes first for the level reached.
     [Fact]
     public void MenuTutorialFollowsTheLevelReached()
     {
@@ -232,7 +232,7 @@ public class MenuTests
         }
     }
 
-    // Job 26: the cheat panel toggles, adds keys and moves the player's top level (with or without its world).
+    // The cheat panel toggles, adds keys and moves the player's top level (with or without its world).
     [Fact]
     public void CheatPanelAddsKeysAndUnlocksLevels()
     {

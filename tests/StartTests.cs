@@ -12,7 +12,7 @@ using Xunit;
 
 public class StartTests
 {
-    // Job 1: the first start writes the save and opens the menu at level 1.
+    // The first start writes the save and opens the menu at level 1.
     [Fact]
     public void FirstStartWritesTheSaveAndOpensTheMenuAtLevelOne()
     {
@@ -48,7 +48,7 @@ public class StartTests
             Assert.Single(UnityEngine.Object.FindObjectsOfType(type));
     }
 
-    // Job 24: labels that hold a row id show the row's text of strings_en.xml.
+    // Labels that hold a row id show the row's text of strings_en.xml.
     [Fact]
     public void LabelsShowTheirTextsInTheSystemLanguage()
     {
@@ -59,7 +59,7 @@ public class StartTests
         Assert.Equal(expected, Play.Find("txt_settings_title").GetComponent<Text>().text);
     }
 
-    // Job 25 (issue 4): the back key closes the top dialog through its hide callback.
+    // The back key closes the top dialog through its hide callback.
     [Fact]
     public void BackKeyClosesTheTopDialogAndEmptiesTheQueue()
     {
@@ -101,7 +101,7 @@ public class StartTests
         Assert.Empty(Queue());
     }
 
-    // Issue 18: on the VK friends list the back key only goes back to VK's main view; the next closes VK, the one
+    // On the VK friends list the back key only goes back to VK's main view; the next closes VK, the one
     // after that the settings.
     [Fact]
     public void BackKeyFromTheFriendsListGoesBackThenClosesVkThenTheSettings()
@@ -121,7 +121,7 @@ public class StartTests
         Assert.Empty(Queue());
     }
 
-    // Issue 18: a replica bubble that hides on its timer under the bank leaves the bank on top of the queue.
+    // A replica bubble that hides on its timer under the bank leaves the bank on top of the queue.
     [Fact]
     public void ABubbleHidingUnderTheBankLeavesTheBankToTheBackKey()
     {
@@ -140,7 +140,7 @@ public class StartTests
         Assert.Empty(Queue());
     }
 
-    // Job 27: analytics hits and notifications reach their stand-ins' output.
+    // Analytics hits and notifications reach their stand-ins' output.
     [Fact]
     public void BonusSendsAnAnalyticsEventAndANotification()
     {

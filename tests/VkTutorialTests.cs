@@ -65,7 +65,7 @@ public class VkTutorialTests
         Ok("click btn_settings_vk");
     }
 
-    // Job 18: a joining asked while logged out logs in first; the invite asks VK for the friend picked with the
+    // A joining asked while logged out logs in first; the invite asks VK for the friend picked with the
     // invite text; joining asks the group and tells the result; logging out clears the profile.
     [Fact]
     public void VkInvitesJoinsTheGroupsAndLogsOut()
@@ -98,7 +98,7 @@ public class VkTutorialTests
         Assert.False(Active("btn_vksetting_friends"));
     }
 
-    // Job 18: a friends list opened again holds each friend once, each with the picture VK gave (100x100).
+    // A friends list opened again holds each friend once, each with the picture VK gave (100x100).
     [Fact]
     public void ReopenedFriendsListHoldsEachFriendOnceWithItsPicture()
     {
@@ -114,7 +114,7 @@ public class VkTutorialTests
             Assert.Equal(100, content.GetChild(i).Find("spr_dialog_icon_user").GetComponent<Image>().sprite.texture.width);
     }
 
-    // Job 18: the token runs out (the account's token_expires_in, ten minutes of game time), so VK leaves the friends
+    // The token runs out (the account's token_expires_in, ten minutes of game time), so VK leaves the friends
     // list unanswered; the next scene logs out, shows it in the settings and tells it once.
     [Fact]
     public void ExpiredVkTokenLogsOutAndTellsOnceOnTheNextScene()
@@ -147,7 +147,7 @@ public class VkTutorialTests
         Assert.False(Active("dlg_info_active"));
     }
 
-    // Job 20: level 1's tutorial steps are sent and saved once, also when replayed after a restart.
+    // Level 1's tutorial steps are sent and saved once, also when replayed after a restart.
     [Fact]
     public void LevelOneTutorialEventsAreSavedOnce()
     {
@@ -171,7 +171,7 @@ public class VkTutorialTests
         }
     }
 
-    // Issue 17: picking a part up while the free-hint tutorial is up adds no second action; one tap is the free hint only.
+    // Picking a part up while the free-hint tutorial is up adds no second action; one tap is the free hint only.
     [Fact]
     public void OneTapOnTheHintTutorialGivesOnlyTheFreeHint()
     {
@@ -188,7 +188,7 @@ public class VkTutorialTests
         Assert.False(Active("dlg_deficit_active"));
     }
 
-    // Job 20: level 2 points at the free hint, then at the retry button; its first win points at the stars.
+    // Level 2 points at the free hint, then at the retry button; its first win points at the stars.
     [Fact]
     public void LevelTwoShowsTheHintAndRetryTutorialsThenTheRepassingOneOnItsFirstWin()
     {
