@@ -95,9 +95,9 @@ public class ChangeSkin : MonoBehaviour
 			// Keys are 1-based ("skin_1"), while the arrays are 0-based.
 			if (mainLogic.TryGetValue ("skin_" + (i + 1), out strValue)) {
 				strValue = strValue.Replace (" ", string.Empty);
-				string[] arrHealth = strValue.Split (firstSymbol);
-				for (int j = 0; j < arrHealth.Length; j++) {
-					string[] arrValue = arrHealth [j].Split (secondSymbol);
+				string[] arrParams = strValue.Split (firstSymbol);
+				for (int j = 0; j < arrParams.Length; j++) {
+					string[] arrValue = arrParams [j].Split (secondSymbol);
 					switch (arrValue [0]) {
 					case "price":
 						allPrice [i] = int.Parse (arrValue [1]);

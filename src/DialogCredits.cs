@@ -143,13 +143,13 @@ public class DialogCredits : MonoBehaviour {
 	void ChangePositionTexts() {
 		// Speed is scaled by 10. With speedAnim 100 at 60 fps the rows move about 16.7 units per
 		// frame.
-		float deltaY = allRows.transform.localPosition.y + speedAnim * Time.deltaTime * 10;
-		if (deltaY >= maxHeight) {
+		float newY = allRows.transform.localPosition.y + speedAnim * Time.deltaTime * 10;
+		if (newY >= maxHeight) {
 			// Past the limit the rows wrap back below the screen, so the credits loop for as long
 			// as the dialog is shown.
-			deltaY = -Screen.height/2;
+			newY = -Screen.height/2;
 		}
-		allRows.transform.localPosition = new Vector3(allRows.transform.localPosition.x, deltaY, allRows.transform.localPosition.z);
+		allRows.transform.localPosition = new Vector3(allRows.transform.localPosition.x, newY, allRows.transform.localPosition.z);
 	}
 
 	/// <summary>

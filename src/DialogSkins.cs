@@ -151,7 +151,7 @@ public class DialogSkins : MonoBehaviour
 
         // The effect list is fetched again before building the effect slots.
         allFx = modelChangeSkin.GetFxList();
-        var curFxCount = modelChangeSkin.GetCurFxIndex();
+        var curFxIndex = modelChangeSkin.GetCurFxIndex();
         var allUnlockFx = modelChangeSkin.GetAllUnlockedFx();
 
         for (int i = 0; i < allFx.Count; i++)
@@ -188,7 +188,7 @@ public class DialogSkins : MonoBehaviour
             }
 
             // The equipped effect is matched by index rather than name.
-            if (i == curFxCount)
+            if (i == curFxIndex)
             {
                 SetCurrentEquipFx(i);
             }

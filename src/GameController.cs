@@ -751,16 +751,16 @@ public class GameController : MonoBehaviour
         // The edge children are looked up by the prefab's own name suffixes. They are renamed at
         // once so the next tile's Find does not pick up this tile's children again. Left, right,
         // up and down must exist, or the renames below throw. Cover is optional.
-        GameObject leftName = GameObject.Find(sample.name + "_left");
-        GameObject rightName = GameObject.Find(sample.name + "_right");
-        GameObject upName = GameObject.Find(sample.name + "_up");
-        GameObject downName = GameObject.Find(sample.name + "_down");
-        GameObject coverName = GameObject.Find(sample.name + "_cover");
+        GameObject edgeLeft = GameObject.Find(sample.name + "_left");
+        GameObject edgeRight = GameObject.Find(sample.name + "_right");
+        GameObject edgeUp = GameObject.Find(sample.name + "_up");
+        GameObject edgeDown = GameObject.Find(sample.name + "_down");
+        GameObject edgeCover = GameObject.Find(sample.name + "_cover");
 
-        leftName.name = objGroundNew.name + "_left";
-        rightName.name = objGroundNew.name + "_right";
-        upName.name = objGroundNew.name + "_up";
-        downName.name = objGroundNew.name + "_down";
+        edgeLeft.name = objGroundNew.name + "_left";
+        edgeRight.name = objGroundNew.name + "_right";
+        edgeUp.name = objGroundNew.name + "_up";
+        edgeDown.name = objGroundNew.name + "_down";
 
         int posX = (int)pos_x;
         int posY = (int)pos_y;
@@ -768,31 +768,31 @@ public class GameController : MonoBehaviour
         // !!!!!!!!!! left
         if (posX > 0 && IsGroundElement(id, posX - 1, posY, element_beside))
         {
-            leftName.SetActive(false);
+            edgeLeft.SetActive(false);
         }
         // !!!!!! right
         if (posX < levelData.GetWidth() - 1 && IsGroundElement(id, posX + 1, posY, element_beside))
         {
-            rightName.SetActive(false);
+            edgeRight.SetActive(false);
         }
 
         // cover
-        if (coverName != null)
+        if (edgeCover != null)
         {
-            coverName.name = objGroundNew.name + "_cover";
-            upName.SetActive(false);
+            edgeCover.name = objGroundNew.name + "_cover";
+            edgeUp.SetActive(false);
         }
 
         // !!!!!!!!! up !!!
         if (posY > 0 && IsGroundElement(id, posX, posY - 1, element_beside))
         {
-            if (coverName != null)
+            if (edgeCover != null)
             {
-                coverName.SetActive(false);
+                edgeCover.SetActive(false);
             }
             else
             {
-                upName.SetActive(false);
+                edgeUp.SetActive(false);
             }
         }
         else if (sample_cover_extra != null && posY > 0 && levelData.GetElementId(posX, posY - 1) == string.Empty)
@@ -807,7 +807,7 @@ public class GameController : MonoBehaviour
         // down !!!!!!!!!!!! 
         if (posY < levelData.GetHeight() - 1 && IsGroundElement(id, posX, posY + 1, element_beside))
         {
-            downName.SetActive(false);
+            edgeDown.SetActive(false);
         }
 
         return objGroundNew;
@@ -821,7 +821,7 @@ public class GameController : MonoBehaviour
     {
         string section = "level" + currentLevel;
         List<string> removed_elements_list = levelData.GetListFromSave(section, "removed_element");
-        bool need_clone = false;
+        bool is_removed = false;
         
         for (int i = 0; i < removed_elements_list.Count; i++)
         {
@@ -829,12 +829,12 @@ public class GameController : MonoBehaviour
             // pickup that was already collected would appear again.
             if (removed_elements_list[i] == elemenName + id)
             {
-                need_clone = true;
+                is_removed = true;
                 break;
             }
         }
 
-        if (!need_clone)
+        if (!is_removed)
         {
             return CloneElement(id, sample, pos_x, pos_y, offset_x, offset_y);
         }
@@ -855,15 +855,15 @@ public class GameController : MonoBehaviour
             return;
         }
 
-        string id_text = levelData.GetValueFromSave(section, "collected_keys");
-        int id_value = 0;
-        if (id_text != string.Empty)
+        string collected_keys_text = levelData.GetValueFromSave(section, "collected_keys");
+        int collected_keys_count = 0;
+        if (collected_keys_text != string.Empty)
         {
-            id_value = Int32.Parse(id_text);
+            collected_keys_count = Int32.Parse(collected_keys_text);
         }
         
-        id_value++;
-        levelData.UpdateValueSave(section, "collected_keys", id_value.ToString());
+        collected_keys_count++;
+        levelData.UpdateValueSave(section, "collected_keys", collected_keys_count.ToString());
     }
 
     /// <summary>
@@ -1752,15 +1752,15 @@ public class GameController : MonoBehaviour
     /// </summary>
     public string TimeFormat(int time)
     {
-        int down = time / 60;
-        int up = time % 60;
-        string string_up = up.ToString();
-        if (up < 10)
+        int minutes = time / 60;
+        int seconds = time % 60;
+        string seconds_text = seconds.ToString();
+        if (seconds < 10)
         {
-            string_up = "0" + string_up;
+            seconds_text = "0" + seconds_text;
         }
 
-        return down + ":" + string_up;
+        return minutes + ":" + seconds_text;
     }
 
     /// <summary>

@@ -408,12 +408,12 @@ public class Menu : MonoBehaviour
         if (lbtn != null)
         {
             // Set active
-            Color nonActiveColor = GetButtonTextCollor(number_screen);
+            Color textColor = GetButtonTextCollor(number_screen);
             if (!active)
-                nonActiveColor = GetButtonTextCollor(number_screen) - notActiveColorDelta;
+                textColor = GetButtonTextCollor(number_screen) - notActiveColorDelta;
 
             lbtn.GetComponent<Button>().interactable = active;
-            GameObject.Find("txt_btn_lvl_" + number_level).GetComponent<Text>().color = nonActiveColor;
+            GameObject.Find("txt_btn_lvl_" + number_level).GetComponent<Text>().color = textColor;
         }
     }
 

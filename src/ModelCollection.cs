@@ -55,12 +55,11 @@ public class ModelCollection: MonoBehaviour
 
 		Dictionary<string,string> col = levelData.GetCoupleFromSave("collection_item_params");
 
-		// The names don't match the characters: "comma" holds ';' and "semi" holds ','. Logic
-		// entries separate fields with ','. Save entries separate fields with ';' and parts with
-		// ','.
-		char[] comma = {';'};
+		// Logic entries separate fields with ','. Save entries separate fields with ';' and parts
+		// with ','.
+		char[] semicolon = {';'};
 		char[] equal = {'='};
-		char[] semi = {','};
+		char[] comma = {','};
 
 		string value = string.Empty;
 		// Keys are expected as collection_item_1 to collection_item_N, with N equal to the entry
@@ -70,7 +69,7 @@ public class ModelCollection: MonoBehaviour
 			if(item.TryGetValue("collection_item_" + (i+1), out value))
 			{
 				value = value.Replace(" ", string.Empty);
-				string[] tokens = value.Split(semi);
+				string[] tokens = value.Split(comma);
 
 				for(int j = 0; j < tokens.Length; j++)
 				{
@@ -135,7 +134,7 @@ public class ModelCollection: MonoBehaviour
 				if(col.TryGetValue("collection_item_" + (i+1), out value))
 				{
 					value = value.Replace(" ", string.Empty);
-					string[] tokens = value.Split(comma);
+					string[] tokens = value.Split(semicolon);
 
 					for(int j = 0; j < tokens.Length; j++)
 					{
@@ -147,7 +146,7 @@ public class ModelCollection: MonoBehaviour
 								this_item.Crafted = bool.Parse(parameters[1]);
 								break;
 							case "parts":
-								string[] parts = parameters[1].Split(semi);
+								string[] parts = parameters[1].Split(comma);
 								for(int k = 0; k < oneItemPartsCount; k++)
 								{
 									// Exactly five part values are required. Fewer make parts[k]

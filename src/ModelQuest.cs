@@ -88,7 +88,7 @@ public class ModelQuest : MonoBehaviour {
 		Dictionary<string,string> progress = levelData.GetCoupleFromSave("quest_progress");
 
 		//получаем данные всех квестов из logic
-		char[] semi = {','};
+		char[] comma = {','};
 		char[] equal = {'='};
 		// Reads quest_1 to quest_N, where N is the entry count. Absent keys or fields keep the
 		// defaults set above.
@@ -111,7 +111,7 @@ public class ModelQuest : MonoBehaviour {
 			if(quest.TryGetValue("quest_" + (i+1), out value))
 			{
 				value = value.Replace(" ", string.Empty);
-				string[] tokens = value.Split(semi);
+				string[] tokens = value.Split(comma);
 				
 				for(int j = 0; j < tokens.Length; j++)
 				{

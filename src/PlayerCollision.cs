@@ -281,18 +281,18 @@ public class PlayerCollision : MonoBehaviour
 
     private void AddItemCollisionToList(string name, string tag)
     {
-        bool havent_have = false;
+        bool already_listed = false;
         for (int i = 0; i < PlayerCollision.itemsCollision.Count; i++)
         {
             // Items are keyed by name, so an item already listed is not added twice.
             if (PlayerCollision.itemsCollision[i].Name == name) 
             {
-                havent_have = true;
+                already_listed = true;
                 break;
             }
         }
 
-        if (!havent_have) 
+        if (!already_listed) 
         {
             ItemsCollision item_data;
             item_data.Name = name;

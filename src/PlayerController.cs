@@ -183,7 +183,7 @@ public class PlayerController : MonoBehaviour {
     public void PlayerUse() {
         //Перебрать объекты, которых задели
         bool isUsed = false;
-        bool isPlaySoundTwiceJump = false;
+        bool isFootsAttached = false;
         // Items are checked in list order. Each branch ends with break, so one press picks up at
         // most one part.
         System.Collections.Generic.List<ItemsCollision> itemsCollisionList = PlayerCollision.GetCollisionList();
@@ -231,7 +231,7 @@ public class PlayerController : MonoBehaviour {
                 animatorPlayer.SetBool("walk_body", false);
                 CheckTutorialEvent(3, "dev_get_legs", "Tutorial Get Legs");
                 gameController.GetComponent<GameController>().QuestChangeProgress("collect_foots");
-                isUsed = true; isPlaySoundTwiceJump = true;
+                isUsed = true; isFootsAttached = true;
 
                 break;
             } else if (partsBody.Hands && partsBody.Item != 4 && itemTag == "Item4") { //Подбор лопаты
@@ -281,8 +281,8 @@ public class PlayerController : MonoBehaviour {
             soundGetItemDone.Play();
 
             //Обновить CheckNotFitFoot только для ног
-            if (isPlaySoundTwiceJump) {
-                // isPlaySoundTwiceJump is set only by the feet branch. Only attaching feet arms
+            if (isFootsAttached) {
+                // isFootsAttached is set only by the feet branch. Only attaching feet arms
                 // the foot-fit check, which calls FootsNotFit.
                 colliderCheckNotFitFoot.SetActive(true);
                 colliderCheckNotFitFoot.GetComponent<CheckNotFitFoot>().SetFunc(FootsNotFit);

@@ -26,14 +26,14 @@ public class DialogTests
     }
 
     // A save with the player at this level and these keys, the given save values, then a start on it.
-    static void StartWith(int maxLevel, int keys, params string[] groupNameValue)
+    static void StartWith(int maxLevel, int keys, params string[] variableGroupValue)
     {
         Play.Start();
         var data = Play.Find("obj_global").GetComponent<LevelXmlParser>();
         data.UpdateValueSave("player_info", "max_level", maxLevel.ToString());
         data.UpdateValueSave("player_info", "goldkey_count", keys.ToString());
-        for (int i = 0; i < groupNameValue.Length; i += 3)
-            data.UpdateValueSave(groupNameValue[i + 1], groupNameValue[i], groupNameValue[i + 2]);
+        for (int i = 0; i < variableGroupValue.Length; i += 3)
+            data.UpdateValueSave(variableGroupValue[i + 1], variableGroupValue[i], variableGroupValue[i + 2]);
         Launcher.Start(Play.DataPath);
     }
 
