@@ -84,7 +84,7 @@ public class DialogReplica : MonoBehaviour
             // upper bound, hence the + 1.
             var phrase = allTexts.GetRowText("int_replica_phrase_" + UnityEngine.Random.Range(1, countInStrings + 1));
             // Line count rounds up: a 45-character phrase gives ceil(45 / 30) = 2 lines.
-            var strLines = (int)Mathf.CeilToInt((float)(phrase.Length) / charInStr);
+            var strLines = Mathf.CeilToInt((float)(phrase.Length) / charInStr);
             var numChars = charInStr;
             if (phrase.Length < charInStr)
             {

@@ -111,7 +111,7 @@ public class ItemCollision : MonoBehaviour {
 		foreach(Transform item in tr) {
 			// Stops after the first tool found, so only one tool collider is toggled.
 			if(item.name == "item_4_hand" || item.name == "item_5_hand") {
-				((BoxCollider2D)item.gameObject.GetComponent<BoxCollider2D>()).enabled = enabled;
+				item.gameObject.GetComponent<BoxCollider2D>().enabled = enabled;
 				return;
 			}
 		}

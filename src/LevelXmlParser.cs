@@ -345,8 +345,7 @@ public class LevelXmlParser : MonoBehaviour
         XmlTextWriter tx = new XmlTextWriter(sw);
         myxml.WriteTo(tx);
 
-        string str = sw.ToString();
-        return str;
+        return sw.ToString();
     }
 
     // obj_global comes alive first, so the save and logic are loaded before any Start reads them.

@@ -23,7 +23,7 @@ public class Loading : MonoBehaviour
     void Start()
     {
         // The scene must contain an active object named obj_global that has a GlobalManager.
-        objGlobal = GameObject.Find("obj_global").GetComponent<GlobalManager>() as GlobalManager;
+        objGlobal = GameObject.Find("obj_global").GetComponent<GlobalManager>();
 
         mainAnimator.SetBool("walk", true);
 

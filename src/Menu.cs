@@ -359,7 +359,7 @@ public class Menu : MonoBehaviour
                 else if (level_number == maxPlayerLevel)
                 {
                     // Only the current top level gets the pulsing animator from buttonsAnims.
-                    Animator anim_level_max = lbtn.AddComponent<Animator>() as Animator;
+                    Animator anim_level_max = lbtn.AddComponent<Animator>();
                     anim_level_max.runtimeAnimatorController = buttonsAnims.runtimeAnimatorController;
                 }
             }

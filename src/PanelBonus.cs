@@ -80,7 +80,7 @@ public class PanelBonus : MonoBehaviour
 	public void FreeRewardRestart()
 	{
 		DateTime currentTime = DateTime.Now;
-		double currentTimeSecond = (long)(currentTime.Ticks / (long)(Math.Pow (10, 1) * 1000 * 1000));
+		double currentTimeSecond = currentTime.Ticks / (long)(Math.Pow (10, 1) * 1000 * 1000);
 		double newCounterSecond = FreeRewardGetCounterTime ();
 
 		FreeRewardUpdateSaves (currentTimeSecond, newCounterSecond);
