@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
+using MainConsts;
 
 public class Cheater : MonoBehaviour
 {	
@@ -57,7 +58,7 @@ public class Cheater : MonoBehaviour
 	public void UnlockSection ()
 	{
 		int maxLevel = objMenu.levelData.playerMaxLevel;
-		int allLevels = 76;
+		int allLevels = Consts.maxLevel;
 
 		//** Узнать, какую секцию открыть 
 		int count_15 = (maxLevel - 1) / 15 + 1;
@@ -77,7 +78,7 @@ public class Cheater : MonoBehaviour
 
 	private void UnlockLevel (int number_level, bool unlock_world)
 	{
-		int allLevels = 76;
+		int allLevels = Consts.maxLevel;
 
 		//** Узнать, какую секцию открыть 
 		int targetLevel = number_level;

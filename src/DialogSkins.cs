@@ -103,7 +103,7 @@ public class DialogSkins : MonoBehaviour
             objNewSlot.name = "skin_slot_" + i;
             objNewSlot.transform.SetParent(trContent, false);
             // Slot i is placed at x = 135 + 270 * i, so slot 2 is at 675.
-            objNewSlot.transform.localPosition = new Vector2(135f + 270f * i, -192f);
+            objNewSlot.transform.localPosition = new Vector2(beginX + deltaX * i, beginY);
 
             // Each skin is made current in turn so SetImageIcon can draw its icon; the real
             // current skin is restored near the end of Init.
@@ -159,7 +159,7 @@ public class DialogSkins : MonoBehaviour
             var objNewSlot = Instantiate(objSlotSampleFx);
             objNewSlot.name = "skin_slot_fx_" + i;
             objNewSlot.transform.SetParent(trContentFx, false);
-            objNewSlot.transform.localPosition = new Vector2(135f + 270f * i, -192f);
+            objNewSlot.transform.localPosition = new Vector2(beginFxX + deltaFxX * i, beginFxY);
 
             var number = i + 1;
             var index_slot = i;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using MainConsts;
 
 public class DialogWin : MonoBehaviour {
     private const string analyticsEventName = "Win";
@@ -330,7 +331,7 @@ public class DialogWin : MonoBehaviour {
         int selectLevel = objGlobal.selectLevel;
         int nextLevel   = selectLevel + 1;
 
-        if (nextLevel <= 76) {
+        if (nextLevel <= Consts.maxLevel) {
             int maxLevel = levelData.playerMaxLevel;
             if ( nextLevel > maxLevel ) {           
                 levelData.playerMaxLevel = nextLevel;

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using JsonFx.Json;
+using MainConsts;
 
 /// <summary>
 /// Builds the paged level-select menu at scene start, runs page swiping, and chains the unlock
@@ -236,7 +237,7 @@ public class Menu : MonoBehaviour
                 int level_number = (i - 1) * oneScreenLevelCount + j;
                 // The 76 limit never takes effect, since the five full screens hold only levels 1
                 // to 75.
-                if (level_number > 76)
+                if (level_number > Consts.maxLevel)
                     break;
 
                 // By matrix

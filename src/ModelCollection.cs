@@ -23,8 +23,8 @@ public class ModelCollection: MonoBehaviour
 
 	private LevelXmlParser levelData;
 
-	private int[] numberItemInLevel = new int[5 * 15];
-	private int[] priceCraftItem = new int[5 * 15];
+	private int[] numberItemInLevel = new int[oneItemPartsCount * itemCraftedCount];
+	private int[] priceCraftItem = new int[oneItemPartsCount * itemCraftedCount];
 
 	private int curLevelElement = -1;
 	private SpriteRenderer sprRendElement;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using MainConsts;
 
 /// <summary>
 /// Player trigger and collision handling; the item list, respawn list and counter are static, so
@@ -180,7 +181,7 @@ public class PlayerCollision : MonoBehaviour
 	void OnCollisionEnter2D(Collision2D col)
 	{
 		// Only a landing at 24.7 or faster, outside no-break zones, breaks the player.
-		if (speedYPlayer <= -24.7f && notDispersalCounter == 0) // Выключить этот блок для полета
+		if (speedYPlayer <= Consts.velocityYDispersal && notDispersalCounter == 0) // Выключить этот блок для полета
 		{
 			if(col.gameObject.tag == "GroundCollider" ||  col.gameObject.tag == "Box1" || col.gameObject.tag.Contains ("Item"))
 			{

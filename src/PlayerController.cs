@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using MainConsts;
 
 /// <summary>
 /// Drives the hero from a bare head up to a full body. It keeps the active collider, the ground
@@ -96,7 +97,7 @@ public class PlayerController : MonoBehaviour {
         if (IsGrounded()) {
             // Two wing flaps are available after each landing. The count is refilled on every
             // frame spent on the ground.
-            currentFlapCount = 2;
+            currentFlapCount = Consts.playerWingsFlapCount;
             // This waits for the first grounded frame after SetNeedInputControl. Then it gives
             // control back, resets the body to a bare head and refreshes the buttons once.
             if (needAllowInputControl) {
@@ -158,7 +159,7 @@ public class PlayerController : MonoBehaviour {
                     Invoke("PlayerFlapStateOut", 0.05f);//Кулдаун до следующего флапа крыльями
                     // A flap always uses 800, whatever jumpForceCurrent is. A legless winged hero
                     // therefore flaps harder than it jumps (533).
-                    PlayerJumpForce(800f);
+                    PlayerJumpForce(Consts.playerJumpForceMax);
                     currentFlapCount--;
                     soundJump.Play();
                 }
@@ -225,7 +226,7 @@ public class PlayerController : MonoBehaviour {
                 AddPartBody(itemName, part_body_foot_2);
                 // With feet the jump force rises from 533 to 800. PripertyReset and
                 // PripertyOnePartRemove set it back to 533.
-                jumpForceCurrent = 800f;
+                jumpForceCurrent = Consts.playerJumpForceMax;
                 partsBody.Foots = true;
                 pnlHint.Done("HINT_GET_ITEM_3", null, obj, false);
                 animatorPlayer.SetBool("walk_body", false);
@@ -324,7 +325,7 @@ public class PlayerController : MonoBehaviour {
         if (animatorPlayer.gameObject.activeInHierarchy) {
             // Horizontal speed is 6.5 per unit of direction, for example -1 gives -6.5. Vertical
             // speed is kept so gravity and jumps are not cut.
-            objPlayer.GetComponent<Rigidbody2D>().velocity = new Vector2(direction * 6.5f, objPlayer.GetComponent<Rigidbody2D>().velocity.y);
+            objPlayer.GetComponent<Rigidbody2D>().velocity = new Vector2(direction * Consts.playerMaxSpeed, objPlayer.GetComponent<Rigidbody2D>().velocity.y);
             bool isMoving = false;
             
             if (IsGrounded() && Mathf.Abs(direction) > 0) { isMoving = true; }
@@ -415,7 +416,7 @@ public class PlayerController : MonoBehaviour {
     //Сбросить тело игрока к первоначальному состоянию
     public void PripertyReset() {
         // 533 is the jump force without feet.
-        jumpForceCurrent = 533f; //Сила прыжка
+        jumpForceCurrent = Consts.playerJumpForceHead; //Сила прыжка
         partsBody.Trunk = false;
         partsBody.Hands = false;
         partsBody.Foots = false;
@@ -451,7 +452,7 @@ public class PlayerController : MonoBehaviour {
         if (partsBody.Foots && number_part == -1 || number_part == 3) { //Ноги
             animatorPlayer.SetBool("walk", false);
             partsBody.Foots = false;
-            jumpForceCurrent = 533f; //Сила прыжка
+            jumpForceCurrent = Consts.playerJumpForceHead; //Сила прыжка
             RemovePartBody(part_body_foot_1);
             RemovePartBody(part_body_foot_2);
         } else if (partsBody.Trunk) {
@@ -462,7 +463,7 @@ public class PlayerController : MonoBehaviour {
                 // number (2 hands, 3 feet, 6 wings, or the tool) at -5000, -5000.
                 if (number_part == 1) { //Если отбрасывается туловище - ко всем частям применяется каско в инвентарь
                     if (partsBody.Hands) { gameController.GetComponent<GameController>().CloneInventary(2, -5000, -5000); partsBody.Hands = false; RemovePartBody(part_body_hand_1); RemovePartBody(part_body_hand_2); } //Руки
-                    if (partsBody.Foots) { gameController.GetComponent<GameController>().CloneInventary(3, -5000, -5000); partsBody.Foots = false; RemovePartBody(part_body_foot_1); RemovePartBody(part_body_foot_2); jumpForceCurrent = 533f; } //Сила прыжка //Ноги
+                    if (partsBody.Foots) { gameController.GetComponent<GameController>().CloneInventary(3, -5000, -5000); partsBody.Foots = false; RemovePartBody(part_body_foot_1); RemovePartBody(part_body_foot_2); jumpForceCurrent = Consts.playerJumpForceHead; } //Сила прыжка //Ноги
                     if (partsBody.Item != 0) { gameController.GetComponent<GameController>().CloneInventary(partsBody.Item, -5000, -5000); partsBody.Item = 0; RemovePartBody(part_body_hand_2_item); } //Предмет в руке
                     if (partsBody.Wings) { gameController.GetComponent<GameController>().CloneInventary(6, -5000, -5000); partsBody.Wings = false; RemovePartBody(part_body_wing_1); RemovePartBody(part_body_wing_2); } //Крылья
                 }

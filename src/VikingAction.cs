@@ -1,4 +1,5 @@
 using UnityEngine;
+using MainConsts;
 
 /// <summary>
 /// Guard that faces the player and knocks them back when the attack lands.
@@ -67,11 +68,11 @@ public class VikingAction : MonoBehaviour
 			playerController.SetInputControl(false);
 			// With scale 1 (player on the left) x is -600, so the player is pushed away from the
 			// guard.
-			float forca = -600 * gameObject.transform.localScale.x;
-			float forca2 = 600;
+			float forceX = -Consts.vikingDamageForceX * gameObject.transform.localScale.x;
+			float forceY = Consts.vikingDamageForceY;
 			// Velocity is zeroed first so the push does not depend on current motion.
 			objPlayer.GetComponent<Rigidbody2D>().velocity = new Vector2(0, 0);
-			objPlayer.GetComponent<Rigidbody2D>().AddForce(new Vector2(forca, forca2));
+			objPlayer.GetComponent<Rigidbody2D>().AddForce(new Vector2(forceX, forceY));
 			// Input stays off for 0.3 s, then SetAllowInput restores it.
 			Invoke("SetAllowInput", 0.3f);
 		}
