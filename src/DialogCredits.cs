@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 
 /// <summary>
-/// –î–∏–∞–ª–æ–≥ –°–æ–∑–¥–∞—Ç–µ–ª–∏ –∏–≥—Ä—ã
+/// Диалог Создатели игры
 /// </summary>
 public class DialogCredits : MonoBehaviour {
 
@@ -53,7 +53,7 @@ public class DialogCredits : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –ü–æ–∫–∞–∑–∞—Ç—å –¥–∏–∞–ª–æ–≥
+	/// Показать диалог
 	/// </summary>
 	public void Show() {
 		if (!isShown) {
@@ -64,7 +64,7 @@ public class DialogCredits : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –°—Ä–∞–±–æ—Ç–∞–µ—Ç –≤ –∫–æ–Ω—Ü–µ –±–ª–æ–∫–∏—Ä–æ–≤–∫–∏ –¥–≤–∏–∂–µ–Ω–∏—è —Ä–µ–∫
+	/// Сработает в конце блокировки движения рек
 	/// </summary>
 	public void ShowEnd() {
 		// Scrolling starts only once the show animation has finished, and is then driven from
@@ -73,7 +73,7 @@ public class DialogCredits : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –°–∫—Ä—ã—Ç—å –¥–∏–∞–ª–æ–≥
+	/// Скрыть диалог
 	/// </summary>
 	public void Hide() {
 		// Rows fade every frame from here until HideEnd restores full opacity.
@@ -83,7 +83,7 @@ public class DialogCredits : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –°—Ä–∞–±–æ—Ç–∞–µ—Ç, –∫–æ–≥–¥–∞ —Å–∫—Ä—ã–ª—Å—è
+	/// Сработает, когда скрылся
 	/// </summary>
 	public void HideEnd() {
 		isMoved = false;
@@ -93,7 +93,7 @@ public class DialogCredits : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –ü—Ä–æ—Å—Ç–∞–≤–ª—è–µ—Ç —Ç–µ–∫—Å—Ç—ã –∏ –ø–æ–∑–∏—Ü–∏–∏
+	/// Проставляет тексты и позиции
 	/// </summary>
 	void Init() {
 		GetAllTexts();
@@ -138,7 +138,7 @@ public class DialogCredits : MonoBehaviour {
 
 	float maxHeight;
 	/// <summary>
-	/// –ü–µ—Ä–µ–º–µ—â–∞–µ—Ç —Ç–µ–∫—Å—Ç—ã –∫ –≤–µ—Ä—Ö—É
+	/// Перемещает тексты к верху
 	/// </summary>
 	void ChangePositionTexts() {
 		// Speed is scaled by 10. With speedAnim 100 at 60 fps the rows move about 16.7 units per
@@ -153,7 +153,7 @@ public class DialogCredits : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –£–º–µ–Ω—å—à–µ–Ω–∏–µ –∞–ª—å—Ñ—ã –ø—Ä–∏ —Å–∫—Ä—ã—Ç–∏–∏ –¥–∏–∞–ª–æ–≥–∞
+	/// Уменьшение альфы при скрытии диалога
 	/// </summary>
 	void AnimHideAlp() {
 		for (int i = 0; i < textList.Count; i ++) {
@@ -164,7 +164,7 @@ public class DialogCredits : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í–æ–∑–≤—Ä–∞—Ç –∏–∑–Ω–∞—á–∞–ª—å–Ω—ã—Ö –ø–æ–∑–∏—Ü–∏–π —Ç–µ–∫—Å—Ç–∞ –∏ –ø—Ä–æ–∑—Ä–∞—á–Ω–æ—Å—Ç–∏
+	/// Возврат изначальных позиций текста и прозрачности
 	/// </summary>
 	void SetDefaultTexts() {
 		// Uses the same start position as the wrap, so every Show begins scrolling from below the

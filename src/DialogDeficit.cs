@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// –î–∏–∞–ª–æ–≥ –ù–µ —Ö–≤–∞—Ç–∞–µ—Ç Gold Key
+/// Диалог Не хватает Gold Key
 /// </summary>
 public class DialogDeficit : MonoBehaviour {
 
@@ -65,9 +65,9 @@ public class DialogDeficit : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è —Å –∞–Ω–∏–º–∞—Ç–æ—Ä–∞ –Ω–∞ –ø–æ–∫–∞–∑
+	/// Вызывается с аниматора на показ
 	/// </summary>
-	/// <param name="goldkeys_diff">–ù–µ —Ö–≤–∞—Ç–∞—é—â–µ–µ –∫–æ–ª–∏—á–µ—Å—Ç–≤–æ goldkey</param>
+	/// <param name="goldkeys_diff">Не хватающее количество goldkey</param>
 	public void Show(int goldkeys_diff, System.Action func_succes_close = null) {
 		if (!isShown) {
 			Activate(true);
@@ -86,7 +86,7 @@ public class DialogDeficit : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è —Å –∞–Ω–∏–º–∞—Ç–æ—Ä–∞ –Ω–∞ —Å–∫—Ä—ã—Ç–∏–µ
+	/// Вызывается с аниматора на скрытие
 	/// </summary>
 	public void Hide() {
 		mainAnimator.SetBool("show", false);
@@ -94,7 +94,7 @@ public class DialogDeficit : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è —Å –∞–Ω–∏–º–∞—Ç–æ—Ä–∞ –ø–æ—Å–ª–µ —Å–∫—Ä—ã—Ç–∏—è
+	/// Вызывается с аниматора после скрытия
 	/// </summary>
 	public void HideEnd() {
 		pnlGoldKey.transform.SetParent(ParentPnlGoldKey, false);
@@ -102,7 +102,7 @@ public class DialogDeficit : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// OnClick –ø–æ –∫–Ω–æ–ø–∫–µ Buy
+	/// OnClick по кнопке Buy
 	/// </summary>
 	public void Buy() {
 		if (modelConnection.IsNetworkAvailable()) {
@@ -116,7 +116,7 @@ public class DialogDeficit : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// OnClick –ø–æ –∫–Ω–æ–ø–∫–µ Earn
+	/// OnClick по кнопке Earn
 	/// </summary>
 	public void Earn() {
 		if (modelConnection.IsNetworkAvailable()) {
@@ -130,9 +130,9 @@ public class DialogDeficit : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í–∫–ª—é—á–µ–Ω–∏–µ –æ–±—ä–µ–∫—Ç–∞ –¥–∏–∞–ª–æ–≥–∞
+	/// Включение объекта диалога
 	/// </summary>
-	/// <param name="active">–í–∫–ª—é—á–µ–Ω –∏–ª–∏ –≤—ã–∫–ª—é—á–µ–Ω</param>
+	/// <param name="active">Включен или выключен</param>
 	void Activate(bool active) {
 		objActive.SetActive(active);
 		isShown = active;

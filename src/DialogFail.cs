@@ -3,7 +3,7 @@ using System;
 using UnityEngine.UI;
 
 /// <summary>
-/// –î–∏–∞–ª–æ–≥ –ø—Ä–æ–∏–≥—Ä—ã—à–∞
+/// Диалог проигрыша
 /// </summary>
 public class DialogFail : MonoBehaviour {
 	GameObject objActive;
@@ -51,7 +51,7 @@ public class DialogFail : MonoBehaviour {
 	public void DebugLog(string message) {
 	}
 	/// <summary>
-	/// –ò–Ω–∏—Ü–∏–∞–ª–∏–∑–∞—Ü–∏—è
+	/// Инициализация
 	/// </summary>
 	void Start() {
 		mainAnimator = gameObject.GetComponent<Animator>();
@@ -98,7 +98,7 @@ public class DialogFail : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è —Å –∞–Ω–∏–º–∞—Ç–æ—Ä–∞ –Ω–∞ –ø–æ–∫–∞–∑
+	/// Вызывается с аниматора на показ
 	/// </summary>
 	public void Show() {
 		if (!isShown) {
@@ -128,27 +128,27 @@ public class DialogFail : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è –ø—Ä–∏ –æ—Å—Ç–∞–Ω–æ–≤–∫–µ –∞–Ω–∏–º–∞—Ç–æ—Ä–∞
+	/// Вызывается при остановке аниматора
 	/// </summary>
 	public void ShowEnd() {
 		
 	}
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è —Å –∞–Ω–∏–º–∞—Ç–æ—Ä–∞ –Ω–∞ —Å–∫—Ä—ã—Ç–∏–µ
+	/// Вызывается с аниматора на скрытие
 	/// </summary>
 	public void Hide() {
 	}
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è —Å –∞–Ω–∏–º–∞—Ç–æ—Ä–∞ –ø–æ—Å–ª–µ —Å–∫—Ä—ã—Ç–∏—è
+	/// Вызывается с аниматора после скрытия
 	/// </summary>
 	public void HideEnd() {
 	}
 
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è —Å –∞–Ω–∏–º–∞—Ç–æ—Ä–∞ –Ω–∞ –ø–æ–∫–∞–∑ continue –¥–∏–∞–ª–æ–≥–∞
+	/// Вызывается с аниматора на показ continue диалога
 	/// </summary>
 	public void ShowContinue() {
         if (!isShownCont) {
@@ -180,14 +180,14 @@ public class DialogFail : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è —Å –∞–Ω–∏–º–∞—Ç–æ—Ä–∞ –Ω–∞ —Å–∫—Ä—ã—Ç–∏–µ continue –¥–∏–∞–ª–æ–≥–∞
+	/// Вызывается с аниматора на скрытие continue диалога
 	/// </summary>
 	public void HideContinue() {
         mainAnimator.SetBool("show_continue", false);
 	}
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è —Å –∞–Ω–∏–º–∞—Ç–æ—Ä–∞ –ø–æ—Å–ª–µ —Å–∫—Ä—ã—Ç–∏—è continue –¥–∏–∞–ª–æ–≥–∞
+	/// Вызывается с аниматора после скрытия continue диалога
 	/// </summary>
 	public void HideContinueEnd() {
 		ActivateCont(false);
@@ -206,7 +206,7 @@ public class DialogFail : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –ü–æ–ø—ã—Ç–∫–∞ –≤–æ–∑—Ä–æ–∂–¥–µ–Ω–∏—è –∏–≥—Ä–æ–∫–∞ –∑–∞ key
+	/// Попытка возрождения игрока за key
 	/// </summary>
 	public void TryContinueKey() {
 		DebugLog("TryContinue Key");
@@ -214,10 +214,10 @@ public class DialogFail : MonoBehaviour {
 		// With enough keys, the price is spent and the player respawns. Otherwise the deficit
 		// dialog shows the shortfall: price 5 with 2 keys held shows 3.
 		if (goldkeyCount >= respawnPriceCount) {
-			// –ó–∞—Ç—Ä–∞—Ç–∞ gold key
+			// Затрата gold key
 			goldkeyCount = modelGoldkey.ChangeCount(-respawnPriceCount);
 			pnlGoldKey.UpdateCount(goldkeyCount);
-			// –í—ã–∑–æ–≤ –≤–æ–∑—Ä–æ–∂–¥–µ–Ω–∏—è –∏–≥—Ä–æ–∫–∞
+			// Вызов возрождения игрока
 			RespawnPlayer();
 			modelAnalytics.SendEvent("Expend gold keys", "Respawn", respawnPriceCount.ToString ());
 		}
@@ -228,7 +228,7 @@ public class DialogFail : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –ü–æ–ø—ã—Ç–∫–∞ –≤–æ–∑—Ä–æ–∂–¥–µ–Ω–∏—è –∏–≥—Ä–æ–∫–∞ –∑–∞ —Ä–µ–∫–ª–∞–º—É
+	/// Попытка возрождения игрока за рекламу
 	/// </summary>
 	public void TryContinueEarn() {
 		DebugLog("TryContinue Earn");
@@ -237,7 +237,7 @@ public class DialogFail : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í–æ–∑—Ä–æ–∂–¥–µ–Ω–∏–µ –∏–≥—Ä–æ–∫–∞
+	/// Возрождение игрока
 	/// </summary>
 	public void RespawnPlayer() {
 		DebugLog("RespawnPlayer");
@@ -265,7 +265,7 @@ public class DialogFail : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// OnClick –ø–æ –∫–Ω–æ–ø–∫–µ Earn —Ç–æ–≥–¥–∞ –∫–æ–≥–¥–∞ –≤—Ä–µ–º—è –≤—ã—à–ª–æ
+	/// OnClick по кнопке Earn тогда когда время вышло
 	/// </summary>
 	public void Earn() {
 		UpdateRewardTimer(1);
@@ -285,7 +285,7 @@ public class DialogFail : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í—Ö–æ–¥ –≤ –º–µ–Ω—é
+	/// Вход в меню
 	/// </summary>
 	public void GoMenu() {
 		objController.LoadMenu();
@@ -296,16 +296,16 @@ public class DialogFail : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í–∫–ª—é—á–µ–Ω–∏–µ –æ–±—ä–µ–∫—Ç–∞ –¥–∏–∞–ª–æ–≥–∞
+	/// Включение объекта диалога
 	/// </summary>
-	/// <param name="active">–í–∫–ª—é—á–µ–Ω –∏–ª–∏ –≤—ã–∫–ª—é—á–µ–Ω</param>
+	/// <param name="active">Включен или выключен</param>
 	void Activate(bool active) {
 		objActive.SetActive(active);
 		isShown = active;
 	}
 
 	/// <summary>
-	/// –£–º–µ–Ω—å—à–∞–µ—Ç —Ç–∞–π–º–µ—Ä
+	/// Уменьшает таймер
 	/// </summary>
 	float UpdateRewardTimer(int delta=1) {
 		// delta is added to the shown minutes. Show and Earn pass 1, while EarnEnd passes 0.

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// –î–∏–∞–ª–æ–≥ –ò–Ω—Ñ–æ—Ä–º–∞—Ü–∏–∏
+/// Диалог Информации
 /// </summary>
 public class DialogInfo : MonoBehaviour {
 	public GameObject btnClose;
@@ -28,7 +28,7 @@ public class DialogInfo : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è —Å –∞–Ω–∏–º–∞—Ç–æ—Ä–∞ –Ω–∞ –ø–æ–∫–∞–∑
+	/// Вызывается с аниматора на показ
 	/// </summary>
 	public void Show(string id, bool hide_close = false, System.Action func_after_show = null) {
 		if (!isShown) {
@@ -51,7 +51,7 @@ public class DialogInfo : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è –ø—Ä–∏ –æ—Å—Ç–∞–Ω–æ–≤–∫–µ –∞–Ω–∏–º–∞—Ç–æ—Ä–∞
+	/// Вызывается при остановке аниматора
 	/// </summary>
 	public void ShowEnd() {
 		// The callback runs once and is then cleared, so a later Show without a callback does not
@@ -63,7 +63,7 @@ public class DialogInfo : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è —Å –∞–Ω–∏–º–∞—Ç–æ—Ä–∞ –Ω–∞ —Å–∫—Ä—ã—Ç–∏–µ
+	/// Вызывается с аниматора на скрытие
 	/// </summary>
 	public void Hide(System.Action func_after_hide) {
 		funcAfterHide = func_after_hide;
@@ -82,7 +82,7 @@ public class DialogInfo : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è —Å –∞–Ω–∏–º–∞—Ç–æ—Ä–∞ –ø–æ—Å–ª–µ —Å–∫—Ä—ã—Ç–∏—è
+	/// Вызывается с аниматора после скрытия
 	/// </summary>
 	public void HideEnd() {
 		// Deactivated before the callback runs, so the callback may call Show again while isShown
@@ -95,9 +95,9 @@ public class DialogInfo : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í–∫–ª—é—á–µ–Ω–∏–µ –æ–±—ä–µ–∫—Ç–∞ –¥–∏–∞–ª–æ–≥–∞
+	/// Включение объекта диалога
 	/// </summary>
-	/// <param name="active">–í–∫–ª—é—á–µ–Ω –∏–ª–∏ –≤—ã–∫–ª—é—á–µ–Ω</param>
+	/// <param name="active">Включен или выключен</param>
 	void Activate(bool active) {
 		objActive.SetActive(active);
 		isShown = active;

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// –î–∏–∞–ª–æ–≥ —Ä–∞–∑–±–ª–æ–∫–∏—Ä–æ–≤–∫–∞ –º–∏—Ä–∞
+/// Диалог разблокировка мира
 /// </summary>
 public class DialogOpening : MonoBehaviour {
 
@@ -55,9 +55,9 @@ public class DialogOpening : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è —Å –∞–Ω–∏–º–∞—Ç–æ—Ä–∞ –Ω–∞ –ø–æ–∫–∞–∑
+	/// Вызывается с аниматора на показ
 	/// </summary>
-	/// <param name="number_world">–ù–æ–º–µ—Ä –º–∏—Ä–∞</param>
+	/// <param name="number_world">Номер мира</param>
 	public void Show(int number_world) {
 		if (!isShown) {
 			Activate(true);
@@ -86,7 +86,7 @@ public class DialogOpening : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è —Å –∞–Ω–∏–º–∞—Ç–æ—Ä–∞ –Ω–∞ —Å–∫—Ä—ã—Ç–∏–µ
+	/// Вызывается с аниматора на скрытие
 	/// </summary>
 	public void Hide() {
 		mainAnimator.SetBool("show", false);
@@ -94,7 +94,7 @@ public class DialogOpening : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// –í—ã–∑—ã–≤–∞–µ—Ç—Å—è —Å –∞–Ω–∏–º–∞—Ç–æ—Ä–∞ –ø–æ—Å–ª–µ —Å–∫—Ä—ã—Ç–∏—è
+	/// Вызывается с аниматора после скрытия
 	/// </summary>
 	public void HideEnd() {
 		Activate(false);
@@ -108,7 +108,7 @@ public class DialogOpening : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// OnClick –ø–æ –∫–Ω–æ–ø–∫–µ Unlock
+	/// OnClick по кнопке Unlock
 	/// </summary>
 	public void TryOpenWorld() {
 		int goldkeyCount = modelGoldkey.GetCount();
@@ -129,7 +129,7 @@ public class DialogOpening : MonoBehaviour {
 		}
 	}
 
-	// –û—Ç–∫—Ä—ã—Ç–∏–µ —Ä–∞–∑–¥–µ–ª–∞
+	// Открытие раздела
 	void OpenWorld() {
 		modelLevel.UpdateValue("world" + currentWorld, "world_unlock", true);
 		needShowUnlocking = true;
@@ -138,7 +138,7 @@ public class DialogOpening : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// OnClick –ø–æ –∫–Ω–æ–ø–∫–µ Fast unlock
+	/// OnClick по кнопке Fast unlock
 	/// </summary>
 	public void TryFastUnlockWorld() {
         if (modelConnection.IsNetworkAvailable()) {
@@ -168,16 +168,16 @@ public class DialogOpening : MonoBehaviour {
     }
 
 	/// <summary>
-	/// –í–∫–ª—é—á–µ–Ω–∏–µ –æ–±—ä–µ–∫—Ç–∞ –¥–∏–∞–ª–æ–≥–∞
+	/// Включение объекта диалога
 	/// </summary>
-	/// <param name="active">–í–∫–ª—é—á–µ–Ω –∏–ª–∏ –≤—ã–∫–ª—é—á–µ–Ω</param>
+	/// <param name="active">Включен или выключен</param>
 	void Activate(bool active) {
 		objActive.SetActive(active);
 		isShown = active;
 	}
 
 	/// <summary>
-	/// –û–±–Ω–æ–≤–ª–µ–Ω–∏–µ –≤–∑—è—Ç–æ–≥–æ –∫–ª—é—á–∞
+	/// Обновление взятого ключа
 	/// </summary>
 	void UpdateGoldkey() {
 		txtGoldkeyCount.text = modelGoldkey.GetCount() + "/" + priceUnlock;
